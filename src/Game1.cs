@@ -6,11 +6,9 @@ using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
 using TiledLib;
 
 
@@ -826,10 +824,10 @@ namespace GolemRumble
                         beginCountdownStillOn = false;
                         // Start, key 18 in the controls map, Num Lock being off while the numeric
                         // pad is in use, or the window losing focus all pause the match.
-                        if (gameControls.GamePadStartPressed() || gameControls.KeyPressed(18) || (!Console.NumberLock && gameOptions.numPadInUse) || !IsActive)
+                        if (gameControls.GamePadStartPressed() || gameControls.KeyPressed(18) || (!kb.NumLock && gameOptions.numPadInUse) || !IsActive)
                         {
                             bool causedByNumLock = false;
-                            if (!Console.NumberLock && gameOptions.numPadInUse)
+                            if (!kb.NumLock && gameOptions.numPadInUse)
                             {
                                 causedByNumLock = true;
                             }
@@ -872,7 +870,7 @@ namespace GolemRumble
             base.Update(gameTime);
         }
 
-        protected override void OnExiting(object sender, EventArgs args)
+        protected override void OnExiting(object sender, ExitingEventArgs args)
         {
             base.OnExiting(sender, args);
             gameMenu.RemovePlaceHolders();

@@ -456,7 +456,7 @@ namespace GolemRumble
             checkmark = content.Load<Texture2D>("checkMark");
             crossmark = content.Load<Texture2D>("crossMark");
 
-            animatedCore = new Collectible(zeroVector, CORE.GAMEOVER, content);
+            animatedCore = new Collectible(zeroVector, 2, content);
 
             levelThumbnails = new List<Texture2D>();
             levelThumbnails.Add(content.Load<Texture2D>("levelThumbnail1"));
@@ -707,32 +707,32 @@ namespace GolemRumble
                 // Stick movement triggers only when the axis crosses the deadzone since the last
                 // frame. Holding the stick therefore moves the cursor one step, not one step per
                 // frame. The D-pad uses the same rising-edge test.
-                if (gameControls.KeyPressed((int)GameControls.GameKeys.PlayerOneUp) ||
+                if (gameControls.KeyPressed((int)GameOptions.playerControls.P1UP) ||
                     ((gpad1.ThumbSticks.Left.Y > deadzone && oldgpad1.ThumbSticks.Left.Y <= deadzone) ||
                     (gpad1.DPad.Up == ButtonState.Pressed && oldgpad1.DPad.Up != ButtonState.Pressed)))
                 {
                     ControlSelectUp();
                 }
-                if (gameControls.KeyPressed((int)GameControls.GameKeys.PlayerOneDown) ||
+                if (gameControls.KeyPressed((int)GameOptions.playerControls.P1DOWN) ||
                     ((gpad1.ThumbSticks.Left.Y < -1 * deadzone && oldgpad1.ThumbSticks.Left.Y >= -1 * deadzone) ||
                     (gpad1.DPad.Down == ButtonState.Pressed && oldgpad1.DPad.Down != ButtonState.Pressed)))
                 {
                     ControlSelectDown();
                 }
-                if (gameControls.KeyPressed((int)GameControls.GameKeys.PlayerOneLeft) ||
+                if (gameControls.KeyPressed((int)GameOptions.playerControls.P1LEFT) ||
                     ((gpad1.ThumbSticks.Left.X < -1 * deadzone && oldgpad1.ThumbSticks.Left.X >= -1 * deadzone) ||
                     (gpad1.DPad.Left == ButtonState.Pressed && oldgpad1.DPad.Left != ButtonState.Pressed)))
                 {
                     ControlSelectLeft();
                 }
-                if (gameControls.KeyPressed((int)GameControls.GameKeys.PlayerOneRight) ||
+                if (gameControls.KeyPressed((int)GameOptions.playerControls.P1RIGHT) ||
                     ((gpad1.ThumbSticks.Left.X > 1 * deadzone && oldgpad1.ThumbSticks.Left.X <= 1 * deadzone) ||
                     (gpad1.DPad.Right == ButtonState.Pressed && oldgpad1.DPad.Right != ButtonState.Pressed)))
                 {
                     ControlSelectRight();
                 }
-                if (gameControls.KeyPressed((int)GameControls.GameKeys.PlayerOneFire) ||
-                    gameControls.KeyPressed((int)GameControls.GameKeys.PlayerOneBlast))
+                if (gameControls.KeyPressed((int)GameOptions.playerControls.P1SLEFT) ||
+                    gameControls.KeyPressed((int)GameOptions.playerControls.P1SRIGHT))
                 {
                     ControlConfirm(false);
                 }
@@ -748,32 +748,32 @@ namespace GolemRumble
 
             if (playerTwoControlsOn)
             {
-                if (gameControls.KeyPressed((int)GameControls.GameKeys.PlayerTwoUp) ||
+                if (gameControls.KeyPressed((int)GameOptions.playerControls.P2UP) ||
                     ((gpad2.ThumbSticks.Left.Y > deadzone && oldgpad2.ThumbSticks.Left.Y <= deadzone) ||
                     (gpad2.DPad.Up == ButtonState.Pressed && oldgpad2.DPad.Up != ButtonState.Pressed)))
                 {
                     ControlSelectUp();
                 }
-                if (gameControls.KeyPressed((int)GameControls.GameKeys.PlayerTwoDown) ||
+                if (gameControls.KeyPressed((int)GameOptions.playerControls.P2DOWN) ||
                     ((gpad2.ThumbSticks.Left.Y < -1 * deadzone && oldgpad2.ThumbSticks.Left.Y >= -1 * deadzone) ||
                     (gpad2.DPad.Down == ButtonState.Pressed && oldgpad2.DPad.Down != ButtonState.Pressed)))
                 {
                     ControlSelectDown();
                 }
-                if (gameControls.KeyPressed((int)GameControls.GameKeys.PlayerTwoLeft) ||
+                if (gameControls.KeyPressed((int)GameOptions.playerControls.P2LEFT) ||
                     ((gpad2.ThumbSticks.Left.X < -1 * deadzone && oldgpad2.ThumbSticks.Left.X >= -1 * deadzone) ||
                     (gpad2.DPad.Left == ButtonState.Pressed && oldgpad2.DPad.Left != ButtonState.Pressed)))
                 {
                     ControlSelectLeft();
                 }
-                if (gameControls.KeyPressed((int)GameControls.GameKeys.PlayerTwoRight) ||
+                if (gameControls.KeyPressed((int)GameOptions.playerControls.P2RIGHT) ||
                     ((gpad2.ThumbSticks.Left.X > 1 * deadzone && oldgpad2.ThumbSticks.Left.X <= 1 * deadzone) ||
                     (gpad2.DPad.Right == ButtonState.Pressed && oldgpad2.DPad.Right != ButtonState.Pressed)))
                 {
                     ControlSelectRight();
                 }
-                if (gameControls.KeyPressed((int)GameControls.GameKeys.PlayerTwoFire) ||
-                    gameControls.KeyPressed((int)GameControls.GameKeys.PlayerTwoBlast))
+                if (gameControls.KeyPressed((int)GameOptions.playerControls.P2SLEFT) ||
+                    gameControls.KeyPressed((int)GameOptions.playerControls.P2SRIGHT))
                 {
                     ControlConfirm(false);
                 }
@@ -784,11 +784,11 @@ namespace GolemRumble
                     ControlCancel();
             }
 
-            if (gameControls.KeyPressed((int)GameControls.GameKeys.GameEnter))
+            if (gameControls.KeyPressed((int)GameOptions.playerControls.SELECT))
             {
                 ControlConfirm(true);
             }
-            if (gameControls.KeyPressed((int)GameControls.GameKeys.GamePause))
+            if (gameControls.KeyPressed((int)GameOptions.playerControls.EXIT))
             {
                 ControlCancel();
             }
@@ -2542,7 +2542,8 @@ namespace GolemRumble
 
         protected bool RunCredits(double deltaTime)
         {
-            return false;
+            creditTime -= deltaTime;
+            return creditTime <= 0;
         }
 
         /// <summary>
@@ -2551,7 +2552,7 @@ namespace GolemRumble
         /// </summary>
         protected bool CheckNumLock()
         {
-            bool tempBool = !Console.NumberLock;
+            bool tempBool = !Keyboard.GetState().NumLock;
             return tempBool;
         }
 

@@ -480,10 +480,10 @@ namespace GolemRumble
             }
             bool keyboardUp = false;
             bool keyboardDown = false;
-            if ((gameControls.KeyDown(GameControlTypes.KeyboardAim_Up) && playerSel == 1) || (gameControls.KeyDown(GameControlTypes.KeyboardAim_Up_p2) && playerSel == 2)) {
+            if ((gameControls.KeyDown((int)GameOptions.playerControls.P1CHLEFT) && playerSel == 1) || (gameControls.KeyDown((int)GameOptions.playerControls.P2CHLEFT) && playerSel == 2)) {
                 keyboardUp = true;
             }
-            if ((gameControls.KeyDown(GameControlTypes.KeyboardAim_Down) && playerSel == 1) || (gameControls.KeyDown(GameControlTypes.KeyboardAim_Down_p2) && playerSel == 2)) {
+            if ((gameControls.KeyDown((int)GameOptions.playerControls.P1CHRIGHT) && playerSel == 1) || (gameControls.KeyDown((int)GameOptions.playerControls.P2CHRIGHT) && playerSel == 2)) {
                 keyboardDown = true;
             }
             if (keyboardUp)
@@ -611,22 +611,22 @@ namespace GolemRumble
                 bool shootCenter = false;
 
                 if (!Game1.beginCountdownStillOn) {
-                    if ((gameControls.KeyDown(GameControlTypes.KeyboardPlayer_Up) && playerSel == 1) || gpad.DPad.Up == ButtonState.Pressed || (gameControls.KeyDown(GameControlTypes.KeyboardPlayer_Up_p2) && playerSel == 2)) {
+                    if ((gameControls.KeyDown((int)GameOptions.playerControls.P1UP) && playerSel == 1) || gpad.DPad.Up == ButtonState.Pressed || (gameControls.KeyDown((int)GameOptions.playerControls.P2UP) && playerSel == 2)) {
                         isMovingUp = true;
                     }
-                    if ((gameControls.KeyDown(GameControlTypes.KeyboardPlayer_Left) && playerSel == 1) || gpad.DPad.Left == ButtonState.Pressed || (gameControls.KeyDown(GameControlTypes.KeyboardPlayer_Left_p2) && playerSel == 2)) {
+                    if ((gameControls.KeyDown((int)GameOptions.playerControls.P1LEFT) && playerSel == 1) || gpad.DPad.Left == ButtonState.Pressed || (gameControls.KeyDown((int)GameOptions.playerControls.P2LEFT) && playerSel == 2)) {
                         isMovingLeft = true;
                     }
-                    if ((gameControls.KeyDown(GameControlTypes.KeyboardPlayer_Down) && playerSel == 1) || gpad.DPad.Down == ButtonState.Pressed || (gameControls.KeyDown(GameControlTypes.KeyboardPlayer_Down_p2) && playerSel == 2)) {
+                    if ((gameControls.KeyDown((int)GameOptions.playerControls.P1DOWN) && playerSel == 1) || gpad.DPad.Down == ButtonState.Pressed || (gameControls.KeyDown((int)GameOptions.playerControls.P2DOWN) && playerSel == 2)) {
                         isMovingDown = true;
                     }
-                    if ((gameControls.KeyDown(GameControlTypes.KeyboardPlayer_Right) && playerSel == 1) || gpad.DPad.Right == ButtonState.Pressed || (gameControls.KeyDown(GameControlTypes.KeyboardPlayer_Right_p2) && playerSel == 2)) {
+                    if ((gameControls.KeyDown((int)GameOptions.playerControls.P1RIGHT) && playerSel == 1) || gpad.DPad.Right == ButtonState.Pressed || (gameControls.KeyDown((int)GameOptions.playerControls.P2RIGHT) && playerSel == 2)) {
                         isMovingRight = true;
                     }
-                    if ((gameControls.KeyDown(GameControlTypes.KeyboardThrow) && playerSel == 1) || (gameControls.KeyDown(GameControlTypes.KeyboardThrow_p2) && playerSel == 2)) {
+                    if ((gameControls.KeyDown((int)GameOptions.playerControls.P1SLEFT) && playerSel == 1) || (gameControls.KeyDown((int)GameOptions.playerControls.P2SLEFT) && playerSel == 2)) {
                         shootNormal = true;
                     }
-                    if ((gameControls.KeyDown(GameControlTypes.KeyboardThrow_Center) && playerSel == 1) || (gameControls.KeyDown(GameControlTypes.KeyboardThrow_Center_p2) && playerSel == 2)) {
+                    if ((gameControls.KeyDown((int)GameOptions.playerControls.P1SRIGHT) && playerSel == 1) || (gameControls.KeyDown((int)GameOptions.playerControls.P2SRIGHT) && playerSel == 2)) {
                         shootCenter = true;
                     }
 

@@ -247,21 +247,21 @@ namespace GolemRumble
         protected void CreateFile(string filename) //Careful never want to remove this
         {
             // CreateNew throws if the file already exists, so callers check DoesFileExist first.
-            fileStream = new FileStream(Environment.CurrentDirectory + "\\" + filename, 
+            fileStream = new FileStream(Path.Combine(Environment.CurrentDirectory, filename), 
                                                                 FileMode.CreateNew);
             CloseFile();
         }
 
         protected bool DoesFileExist(string filename)
         {
-            return System.IO.File.Exists(Environment.CurrentDirectory + "\\" + filename);
+            return System.IO.File.Exists(Path.Combine(Environment.CurrentDirectory, filename));
         }
 
         public bool OpenFile(string filename)
         {
             try
             {
-                 fileStream = new FileStream(Environment.CurrentDirectory+ "\\" + filename, 
+                 fileStream = new FileStream(Path.Combine(Environment.CurrentDirectory, filename), 
                                                                     FileMode.Open);
             }
             catch (FileNotFoundException e)
