@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
@@ -51,6 +50,7 @@ namespace GolemRumble.Tests
         internal bool InMatch => Get<int>(Game, "state") == 0;
         internal List<Collectible> Collectibles => Get<List<Collectible>>(Game, "Collectibles");
         internal List<Vector2> Goals => Get<List<Vector2>>(Game, "Goals");
+        internal List<Vector2> PowerUps => Get<List<Vector2>>(Game, "PowerUps");
 
         public void NumLock(bool on)
         {

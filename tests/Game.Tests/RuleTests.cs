@@ -298,7 +298,7 @@ namespace GolemRumble.Tests
             GameFixture.Set(game.Game, "powerUpSpawnTimer", 0.0);
             game.Frames(2);
             Collectible powerUp = game.Collectibles[1];
-            Assert.Contains(powerUp.Position, GameFixture.Get<System.Collections.Generic.List<Vector2>>(game.Game, "PowerUps"));
+            Assert.Contains(powerUp.Position, game.PowerUps);
             game.Place(one, powerUp.collRect.Center.ToVector2());
             Assert.Single(game.Collectibles);
             Assert.True(one.slotMachineIsRunning);
