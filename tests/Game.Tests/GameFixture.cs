@@ -90,6 +90,65 @@ namespace GolemRumble.Tests
             heldKeys.Remove(key);
         }
 
+        /// <summary>Holds the key until the condition holds, as a player holds it until the game answers.</summary>
+        public void Hold(Keys key, Func<bool> until)
+        {
+            heldKeys.Add(key);
+            try
+            {
+                WaitFor(until);
+            }
+            finally
+            {
+                heldKeys.Remove(key);
+            }
+        }
+
+        /// <summary>Holds the key until the player, no longer stunned, stops moving.</summary>
+        internal void Walk(Player player, Keys key)
+        {
+            Rectangle last = Rectangle.Empty;
+            Hold(key, () =>
+            {
+                bool stopped = player.stunTimer == 0 && player.PlayerRectangle == last;
+                last = player.PlayerRectangle;
+                return stopped;
+            });
+        }
+
+        /// <summary>
+        /// Calls the check after every game update while the action runs: a frame holds as many
+        /// updates as its time took, so this sees what lasts less than a frame.
+        /// </summary>
+        public void AfterEachUpdate(Action check, Action action)
+        {
+            UpdateWatch watch = new UpdateWatch(Game, check);
+            Game.Components.Add(watch);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Game.Components.Remove(watch);
+            }
+        }
+
+        sealed class UpdateWatch : GameComponent
+        {
+            readonly Action check;
+
+            public UpdateWatch(Game game, Action check) : base(game)
+            {
+                this.check = check;
+            }
+
+            public override void Update(GameTime gameTime)
+            {
+                check();
+            }
+        }
+
         /// <summary>Moves the menu cursor down to the label, as a player reads it.</summary>
         public void Select(string label)
         {

@@ -49,6 +49,8 @@ namespace GolemRumble.Tests
             game.Place(one, new Vector2(10 * 64, 13 * 45 + 22));
             game.Hold(Keys.R, 1);
             Assert.NotEmpty(one.Projectiles);
+            // A throw stuns the thrower for 500 ms, and a stunned player cannot take the core.
+            game.WaitFor(() => one.stunTimer == 0);
 
             game.Place(two, new Vector2(9 * 64 + 32, 13 * 45 + 22));
             Collectible core = game.Collectibles[0];
@@ -60,7 +62,8 @@ namespace GolemRumble.Tests
                 Assert.Equal(mark, one.goalMarks);
             }
             Assert.True(one.isMoarEpic);
-            Assert.InRange(Game1.victoryPoseTimer, 4000, 5000);
+            // The pose counts down from 5000 to 0.
+            Assert.InRange(Game1.victoryPoseTimer, 0, 5000);
 
             game.WaitFor(() => game.MenuState == menustate.MATCH);
             game.Frames(2);

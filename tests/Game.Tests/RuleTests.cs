@@ -235,13 +235,13 @@ namespace GolemRumble.Tests
                 furthest = Math.Max(furthest, thrown.middlePosition.X);
             Assert.True(furthest < 6 * 64 + 10);
             Assert.True(thrown.middlePosition.X < furthest);
-            game.Hold(Keys.D, 30);
+            game.Walk(one, Keys.D);
             Assert.True(one.PlayerRectangle.Right <= 6 * 64 + 4);
 
             // Row 6 has a low block in column 4.
             game.WaitFor(() => one.Projectiles.Count == 0 && GameFixture.Get<float>(one, "wpnTimer") == 0);
             game.Place(one, Cell(2, 6));
-            game.Hold(Keys.D, 30);
+            game.Walk(one, Keys.D);
             Assert.True(one.PlayerRectangle.Right <= 4 * 64 + 4);
             game.Hold(Keys.R, 1);
             game.WaitFor(() => one.Projectiles[0].middlePosition.X > 6 * 64);
@@ -284,8 +284,9 @@ namespace GolemRumble.Tests
             {
                 game.Place(one, Cell(10, 13));
                 one.wpnSelect = weapon;
-                game.Hold(Keys.R, 1);
-                Assert.Equal(thrown[weapon], one.Projectiles.Count);
+                int most = 0;
+                game.AfterEachUpdate(() => most = Math.Max(most, one.Projectiles.Count), () => game.Hold(Keys.R, 1));
+                Assert.Equal(thrown[weapon], most);
                 game.WaitFor(() => one.Projectiles.Count == 0 && GameFixture.Get<float>(one, "wpnTimer") == 0);
             }
         }
@@ -302,7 +303,8 @@ namespace GolemRumble.Tests
             game.Place(one, powerUp.collRect.Center.ToVector2());
             Assert.Single(game.Collectibles);
             Assert.True(one.slotMachineIsRunning);
-            game.Press(Keys.R);
+            // Held past the stop: for 300 ms after it the same press does not throw.
+            game.Hold(Keys.R, () => !one.slotMachineIsRunning && GameFixture.Get<float>(one, "wpnTimer") < 300);
             Assert.False(one.slotMachineIsRunning);
             Assert.Empty(one.Projectiles);
             Assert.InRange(one.wpnSelect, 0, Projectile.maxWeaponSelect);
