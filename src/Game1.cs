@@ -522,10 +522,6 @@ namespace GolemRumble
                 IsMouseVisible = !graphics.IsFullScreen;
                 graphics.ApplyChanges();
             }
-            //Threaded particle update initialize
-            particleThread = new Thread(PE.Update);
-            particleThread.IsBackground = true;
-            particleThread.Start();
 
             if (logoTimer <= 0)
             {
@@ -862,6 +858,12 @@ namespace GolemRumble
                 gameControls.End();
             }
 
+            // Started only here, after the game and menu logic above have added their effects and
+            // particles to PE's lists: a list changed from two threads at once breaks.
+            //Threaded particle update initialize
+            particleThread = new Thread(PE.Update);
+            particleThread.IsBackground = true;
+            particleThread.Start();
             // Joining here guarantees the particle update has finished before Draw reads
             // PE.Particles; removing the join would let Draw iterate a list still being changed.
             particleThread.Join();
