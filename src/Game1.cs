@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -110,8 +109,6 @@ namespace GolemRumble
         public static GameTime GlobalTime;
 
         CollisionHandler CH;
-
-        Thread particleThread;
 
         public Game1()
         {
@@ -858,15 +855,10 @@ namespace GolemRumble
                 gameControls.End();
             }
 
-            // Started only here, after the game and menu logic above have added their effects and
-            // particles to PE's lists: a list changed from two threads at once breaks.
-            //Threaded particle update initialize
-            particleThread = new Thread(PE.Update);
-            particleThread.IsBackground = true;
-            particleThread.Start();
-            // Joining here guarantees the particle update has finished before Draw reads
-            // PE.Particles; removing the join would let Draw iterate a list still being changed.
-            particleThread.Join();
+            // The particle update runs here, on this thread, after the game and menu logic above
+            // have added their effects and particles to PE's lists, and before Draw reads them: a
+            // list changed from two threads at once breaks.
+            PE.Update();
 
             //Ending stuff here
             base.Update(gameTime);
