@@ -152,8 +152,8 @@ namespace GolemRumble
         public void Update(List<Player> players, GameTime gameTime)
         {
             UpdateAnimation(gameTime);
-            // Only type 0 follows its carrier; a collected type 2 flag stays where it was.
-            if (type == 0 && collected)
+            // Both flag types follow their carrier.
+            if ((type == 0 || type == 2) && collected)
             {
                 // reverseX is toggled but never read, so the float is vertical only.
                 if (move.X < -5 || move.X > 5)

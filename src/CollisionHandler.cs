@@ -232,7 +232,7 @@ namespace GolemRumble
 
                                             if (smallKat < 0)
                                                 smallKat = MathHelper.Pi - (-smallKat);
-                                            if (smallKat > 0)
+                                            else if (smallKat > 0)
                                                 smallKat = MathHelper.Pi + smallKat;
 
                                             imazalac.ResetEdgeRectangles();
@@ -363,10 +363,10 @@ namespace GolemRumble
 
                                                 if (smallKat > limitD || smallKat < MathHelper.PiOver2 || bazda.tileType == 1)
                                                 {
-                                                    // Gives kat = 2π - kat in effect, and is then
-                                                    // wrapped back into [0, 2π].
+                                                    // Gives kat = 4π - kat, the same as -kat, and
+                                                    // is then wrapped back into [0, 2π].
                                                     ika = (float)(Math.PI * 5 / 2 - kat);
-                                                    kat = (MathHelper.PiOver2 - ika);
+                                                    kat = (float)(Math.PI * 3 / 2 + ika);
                                                     if (kat < 0)
                                                         kat += MathHelper.TwoPi;
                                                     if (kat > Math.PI * 2)

@@ -100,9 +100,8 @@ namespace GolemRumble
         {
             if (gameOptions.playerOneKeys.ContainsKey(keyEnum))
             {
-                // The keyboard state must differ from the previous frame's. Any key change counts,
-                // so a bound key that is held while another key changes also reads as pressed.
-                if (keyb.IsKeyDown(gameOptions.playerOneKeys[keyEnum]) && keyb != oldkb)
+                // The bound key must be down now and up in the previous frame's state.
+                if (keyb.IsKeyDown(gameOptions.playerOneKeys[keyEnum]) && oldkb.IsKeyUp(gameOptions.playerOneKeys[keyEnum]))
                 {
                     prevKey = keyEnum;
                     return true;
@@ -111,7 +110,7 @@ namespace GolemRumble
 
             if (gameOptions.playerTwoKeys.ContainsKey(keyEnum))
             {
-                if (keyb.IsKeyDown(gameOptions.playerTwoKeys[keyEnum]) && keyb != oldkb)
+                if (keyb.IsKeyDown(gameOptions.playerTwoKeys[keyEnum]) && oldkb.IsKeyUp(gameOptions.playerTwoKeys[keyEnum]))
                 {
                     prevKey = keyEnum;
                     return true;
@@ -121,7 +120,7 @@ namespace GolemRumble
             // Game keys do not update prevKey, so the repeat timer tracks only player keys.
             if (gameOptions.gameKeys.ContainsKey(keyEnum))
             {
-                if (keyb.IsKeyDown(gameOptions.gameKeys[keyEnum]) && keyb != oldkb)
+                if (keyb.IsKeyDown(gameOptions.gameKeys[keyEnum]) && oldkb.IsKeyUp(gameOptions.gameKeys[keyEnum]))
                 {
                     return true;
                 }
@@ -133,12 +132,12 @@ namespace GolemRumble
         public bool GamePadStartPressed()
         {
             GamePadButtons gb = gpad1.Buttons;
-            // Any button change on that pad while Start is down counts as a press.
-            if (gb.Start == ButtonState.Pressed && gpad1.Buttons != oldgpad1.Buttons)
+            // Start must be down now and up in that pad's previous state.
+            if (gb.Start == ButtonState.Pressed && oldgpad1.Buttons.Start == ButtonState.Released)
             {
                 return true;
             }
-            if (gpad2.Buttons.Start == ButtonState.Pressed && gpad2.Buttons != oldgpad2.Buttons)
+            if (gpad2.Buttons.Start == ButtonState.Pressed && oldgpad2.Buttons.Start == ButtonState.Released)
             {
                 return true;
             }
@@ -243,8 +242,7 @@ namespace GolemRumble
 
         /// <summary>
         /// True only when the same key is held past the 500 ms interval. A different key restarts
-        /// the timer, and a check under the interval stops it, so the held key must run past the
-        /// interval within a single check.
+        /// the timer, and each check of the same key adds the frame's time to it.
         /// </summary>
         protected bool timerOK(int keyEnum)
         {
@@ -263,7 +261,6 @@ namespace GolemRumble
                 }
                 else
                 {
-                    stopTimer();
                     return false;
                 }
             }

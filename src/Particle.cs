@@ -156,9 +156,7 @@ namespace GolemRumble
             }
             else
             {
-                // When the particle is above the target, Y points away from it, while the X
-                // branches both point toward it.
-                flightVector.Y = ((Position.Y) - flightTarget.Y);
+                flightVector.Y = (flightTarget.Y - (Position.Y));
             }
             flightVector.Normalize();
         }
@@ -202,19 +200,18 @@ namespace GolemRumble
                     {
                         lifeTime = 0;
                     }
-                    // Byte arithmetic wraps, so a channel at 251 through 254 goes past 255 and
-                    // back to a low value.
+                    // Each channel brightens by 5 and stops at 255.
                     if (color.B < 255)
                     {
-                        color.B += 5;
+                        color.B = (byte)Math.Min(255, color.B + 5);
                     }
                     if (color.G < 255)
                     {
-                        color.G += 5;
+                        color.G = (byte)Math.Min(255, color.G + 5);
                     }
                     if (color.R < 255)
                     {
-                        color.R += 5;
+                        color.R = (byte)Math.Min(255, color.R + 5);
                     }
                     break;
                 case 3:

@@ -515,7 +515,7 @@ namespace GolemRumble
                 {
                     // During rage quit, the angle is recomputed toward destPosition on each frame
                     // until rageTimer reaches zero.
-                    angle = (float)(Math.Atan2((destPosition.Y - middlePosition.Y), (destPosition.X - middlePosition.X))) - 2*Math.PI;
+                    angle = (float)(Math.Atan2((destPosition.Y - middlePosition.Y), (destPosition.X - middlePosition.X))) - Math.PI / 2;
                 }
             }
 

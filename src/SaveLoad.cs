@@ -93,8 +93,7 @@ namespace GolemRumble
                 WriteOptions(options);
                 WriteOptions(new GameOptions());
             }
-            // FileMode.Open does not truncate, so a shorter write leaves the tail of the old
-            // content after the new lines.
+            // OpenFile empties the file for writing, so a shorter write leaves no old tail.
             if(OpenFile(OPTIONS))
             {
                 streamWriter.WriteLine(options.playerOneControl);
@@ -277,6 +276,7 @@ namespace GolemRumble
             // reader on the stream.
             if (!readfile)
             {
+                fileStream.SetLength(0);
                 streamWriter = new StreamWriter(fileStream);
             }
             else

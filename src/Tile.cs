@@ -31,8 +31,8 @@ namespace GolemRumble
         /// </summary>
         public void ChangeType(int newType){
             tileType = newType;
-            texLoc.X = 2;
-            texLoc.Y = 1;
+            texLoc.X = 2 * tileWidth;
+            texLoc.Y = 1 * tileHeight;
         }
 
         private int indenter;

@@ -33,8 +33,9 @@ namespace GolemRumble.Tests
             Folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Environment.CurrentDirectory = Folder;
-            // A table from an earlier run; P1 is a guest name, never shown.
-            File.WriteAllLines(Path.Combine(Folder, "scores.txt"), new[] { "OLD", "40", "P1", "90" });
+            // A table from an earlier run; P1 is a guest name, never shown, and its long score
+            // makes the file longer than the table that is saved over it.
+            File.WriteAllLines(Path.Combine(Folder, "scores.txt"), new[] { "OLD", "40", "P1", "90000" });
             Game = new Game1();
             Game.RunOneFrame();
             NumLock(true);
@@ -93,10 +94,16 @@ namespace GolemRumble.Tests
         /// <summary>Holds the key until the condition holds, as a player holds it until the game answers.</summary>
         public void Hold(Keys key, Func<bool> until)
         {
+            HoldWhile(key, () => WaitFor(until));
+        }
+
+        /// <summary>Holds the key while the action runs, as a player keeps one key down while pressing others.</summary>
+        public void HoldWhile(Keys key, Action action)
+        {
             heldKeys.Add(key);
             try
             {
-                WaitFor(until);
+                action();
             }
             finally
             {

@@ -31,6 +31,9 @@ namespace GolemRumble.Tests
             Assert.Equal(SoundState.Playing, Game1.FX.FX["ProjectGolem1"].State);
             Assert.Equal("keyboard", Options[0]);
             Assert.Contains(GameFixture.Get<GameScores>(game.Menu, "gameScore").list, s => s.name == "OLD" && s.score == 40);
+            // A key held down moves the cursor once, whatever other keys do meanwhile.
+            game.HoldWhile(Keys.Down, () => game.Press(Keys.Q));
+            Assert.Equal(1, GameFixture.Get<int>(game.Menu, "selection"));
         }
 
         [Fact]
@@ -114,7 +117,7 @@ namespace GolemRumble.Tests
                 game.Press(Keys.A, Keys.W);
             game.Press(Keys.D, Keys.Enter, Keys.D, Keys.Enter, Keys.D, Keys.Enter, Keys.Enter);
             game.WaitFor(() => game.InMatch);
-            Assert.Contains("BCD", File.ReadAllLines(Path.Combine(game.Folder, "scores.txt")));
+            Assert.Equal(new[] { "OLD", "40", "BCD", "5" }, File.ReadAllLines(Path.Combine(game.Folder, "scores.txt")));
 
             game.ToMainMenu();
             game.Choose("STONE OF FAME");

@@ -247,6 +247,57 @@ namespace GolemRumble.Tests
             game.WaitFor(() => one.Projectiles[0].middlePosition.X > 6 * 64);
         }
 
+        /// <summary>A straight shot of player one's, thrown in a quiet spot and left to fly without turning.</summary>
+        Projectile ThrowWithoutTurning()
+        {
+            game.StartMatch(0);
+            Player one = Game1.players[0];
+            game.Place(one, Cell(2, 13));
+            game.Place(Game1.players[1], Cell(17, 13));
+            one.wpnSelect = 0;
+            game.Hold(Keys.R, 1);
+            Projectile thrown = Assert.Single(one.Projectiles);
+            GameFixture.Set(thrown, "anglespeed", 0.0);
+            thrown.towards = false;
+            return thrown;
+        }
+
+        /// <summary>The move of length 1 that a projectile's angle gives.</summary>
+        static Vector2 Heading(double angle)
+        {
+            return Vector2.Transform(Projectile.down, Matrix.CreateRotationZ((float)angle));
+        }
+
+        [Theory]
+        // Up and right into the lower left corner of the wall at column 6, row 4, more from below
+        // than from the left: the bottom face turns it down.
+        [InlineData(378, 210, 5 * Math.PI / 4)]
+        // Down and left into the upper right corner of its column 7, more from the right than from
+        // above: the right face turns it right.
+        [InlineData(498, 175, Math.PI / 4)]
+        public void AProjectileInAWallCornerBouncesOffTheFaceItMeets(int x, int y, double angle)
+        {
+            Projectile thrown = ThrowWithoutTurning();
+            thrown.angle = angle;
+            // One move short of the corner, so that the next update takes it there.
+            thrown.Position = new Vector2(x, y) - Heading(angle) * thrown.speed;
+            double bounced = double.NaN;
+            game.AfterEachUpdate(() => bounced = double.IsNaN(bounced) ? thrown.angle : bounced, () => game.Frames(1));
+            Assert.True(Heading(bounced).X > 0.5f && Heading(bounced).Y > 0.5f);
+        }
+
+        [Fact]
+        public void AStuckProjectileHeadsStraightForItsDestination()
+        {
+            Projectile thrown = ThrowWithoutTurning();
+            thrown.Position = Cell(3, 10) - new Vector2(16);
+            GameFixture.Set(thrown, "destPosition", Cell(16, 10));
+            thrown.rageQuit = true;
+            thrown.rageTimer = 5000;
+            game.Frames(1);
+            Assert.True(Heading(thrown.angle).X > 0.9f);
+        }
+
         [Fact]
         public void AHitStunsTheCarrierDropsTheCoreAndCountsAComboVictory()
         {
