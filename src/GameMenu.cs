@@ -737,12 +737,11 @@ namespace GolemRumble
                     ControlConfirm(false);
                 }
 
-                // A fires only when it is down and the button set differs from the previous frame.
-                // Holding A alone does not repeat. A change to another button while A is held can
-                // still fire again.
-                if (gpad1.IsButtonDown(Buttons.A) && gpad1.Buttons != oldgpad1.Buttons)
+                // A fires only when it is down now and was up in the previous frame, so holding it
+                // does not repeat.
+                if (gpad1.IsButtonDown(Buttons.A) && oldgpad1.IsButtonUp(Buttons.A))
                     ControlConfirm(false);
-                if (gpad1.IsButtonDown(Buttons.B) && gpad1.Buttons != oldgpad1.Buttons)
+                if (gpad1.IsButtonDown(Buttons.B) && oldgpad1.IsButtonUp(Buttons.B))
                     ControlCancel();
             }
 
@@ -778,9 +777,9 @@ namespace GolemRumble
                     ControlConfirm(false);
                 }
 
-                if (gpad2.IsButtonDown(Buttons.A) && gpad2.Buttons != oldgpad2.Buttons)
+                if (gpad2.IsButtonDown(Buttons.A) && oldgpad2.IsButtonUp(Buttons.A))
                     ControlConfirm(false);
-                if (gpad2.IsButtonDown(Buttons.B) && gpad2.Buttons != oldgpad2.Buttons)
+                if (gpad2.IsButtonDown(Buttons.B) && oldgpad2.IsButtonUp(Buttons.B))
                     ControlCancel();
             }
 
