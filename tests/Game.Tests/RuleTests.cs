@@ -290,7 +290,7 @@ namespace GolemRumble.Tests
         public void AStuckProjectileHeadsStraightForItsDestination()
         {
             Projectile thrown = ThrowWithoutTurning();
-            thrown.Position = Cell(3, 10) - new Vector2(16);
+            thrown.Position = Cell(3, 10) - new Vector2(thrown.width / 2);
             GameFixture.Set(thrown, "destPosition", Cell(16, 10));
             thrown.rageQuit = true;
             thrown.rageTimer = 5000;
