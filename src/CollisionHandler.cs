@@ -62,7 +62,7 @@ namespace GolemRumble
             // Set once a core is delivered, so no later player in this same call can pick the
             // freshly reset core up.
             bool bounty = false;
-            float ika;
+            float reflected;
 
             for (int i = 0; i < players.Count(); i++)
             {
@@ -201,16 +201,16 @@ namespace GolemRumble
                                             FX.FX["weaponHit"].Play();
 
                                             bool removed = false;
-                                            bool ImazalacKiBazda = false;
+                                            bool sideBounce = false;
                                             // The tile being hit. Its edge rectangles are changed
                                             // for the tests below and reset afterwards with
                                             // ResetEdgeRectangles.
-                                            Tile imazalac = new Tile();
+                                            Tile hitTile = new Tile();
                                             // The neighbour beside the hit corner. It defaults to
                                             // an empty type-0 tile, so an out-of-map neighbour
                                             // counts as open.
-                                            Tile bazda = new Tile(new Vector2(0, 0), new Vector2(0, 0));
-                                            bazda.tileType = 0;
+                                            Tile neighbourTile = new Tile(new Vector2(0, 0), new Vector2(0, 0));
+                                            neighbourTile.tileType = 0;
                                             int mapx = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
                                             int mapy = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj;
                                             // Clamps repeat the bounds check above so that
@@ -220,39 +220,39 @@ namespace GolemRumble
                                             if (mapy < 0) mapy = 0;
                                             if (mapy > Map[mapx].Count() - 1) mapy = Map[mapx].Count() - 1;
 
-                                            imazalac = Map[mapx][mapy];
+                                            hitTile = Map[mapx][mapy];
 
-                                            Vector2 imazalacPos = new Vector2();
-                                            imazalacPos.X = imazalac.Position.X + Tile.tileWidth / 2;
-                                            imazalacPos.Y = imazalac.Position.Y + Tile.tileHeight / 2;
+                                            Vector2 hitTileCentre = new Vector2();
+                                            hitTileCentre.X = hitTile.Position.X + Tile.tileWidth / 2;
+                                            hitTileCentre.Y = hitTile.Position.Y + Tile.tileHeight / 2;
                                             // This is the angle from the projectile centre to the
                                             // tile centre. It is compared against the sector
                                             // limits to decide which face was struck.
-                                            float smallKat = (float)Math.Atan2(imazalacPos.Y - players[i].Projectiles[j].middlePosition.Y, imazalacPos.X - players[i].Projectiles[j].middlePosition.X);
+                                            float tileAngle = (float)Math.Atan2(hitTileCentre.Y - players[i].Projectiles[j].middlePosition.Y, hitTileCentre.X - players[i].Projectiles[j].middlePosition.X);
 
-                                            if (smallKat < 0)
-                                                smallKat = MathHelper.Pi - (-smallKat);
-                                            else if (smallKat > 0)
-                                                smallKat = MathHelper.Pi + smallKat;
+                                            if (tileAngle < 0)
+                                                tileAngle = MathHelper.Pi - (-tileAngle);
+                                            else if (tileAngle > 0)
+                                                tileAngle = MathHelper.Pi + tileAngle;
 
-                                            imazalac.ResetEdgeRectangles();
+                                            hitTile.ResetEdgeRectangles();
 
-                                            // kat is the outgoing direction. Each branch below
+                                            // bounceAngle is the outgoing direction. Each branch below
                                             // rewrites it, and it is stored back into the
                                             // projectile at the end.
-                                            float kat = (float)players[i].Projectiles[j].angle;
+                                            float bounceAngle = (float)players[i].Projectiles[j].angle;
 
 
-                                            imazalac.topRect = new Rectangle(imazalac.topRect.X + players[i].Projectiles[j].speed, imazalac.topRect.Y, imazalac.topRect.Width - 2 * players[i].Projectiles[j].speed, 1);
-                                            imazalac.bottomRect = new Rectangle(imazalac.bottomRect.X + players[i].Projectiles[j].speed, imazalac.bottomRect.Y, imazalac.bottomRect.Width - 2 * players[i].Projectiles[j].speed, 1);
-                                            imazalac.leftRect = new Rectangle(imazalac.leftRect.X, imazalac.leftRect.Y + players[i].Projectiles[j].speed, 1, imazalac.leftRect.Height - players[i].Projectiles[j].speed * 2);
-                                            imazalac.rightRect = new Rectangle(imazalac.rightRect.X, imazalac.rightRect.Y + players[i].Projectiles[j].speed, 1, imazalac.rightRect.Height - players[i].Projectiles[j].speed * 2);
+                                            hitTile.topRect = new Rectangle(hitTile.topRect.X + players[i].Projectiles[j].speed, hitTile.topRect.Y, hitTile.topRect.Width - 2 * players[i].Projectiles[j].speed, 1);
+                                            hitTile.bottomRect = new Rectangle(hitTile.bottomRect.X + players[i].Projectiles[j].speed, hitTile.bottomRect.Y, hitTile.bottomRect.Width - 2 * players[i].Projectiles[j].speed, 1);
+                                            hitTile.leftRect = new Rectangle(hitTile.leftRect.X, hitTile.leftRect.Y + players[i].Projectiles[j].speed, 1, hitTile.leftRect.Height - players[i].Projectiles[j].speed * 2);
+                                            hitTile.rightRect = new Rectangle(hitTile.rightRect.X, hitTile.rightRect.Y + players[i].Projectiles[j].speed, 1, hitTile.rightRect.Height - players[i].Projectiles[j].speed * 2);
 
                                             // Corner case: both the bottom and left edges are
                                             // touched. The branch picks either a horizontal or a
                                             // vertical bounce, using the sector and whether the
                                             // tile below is solid.
-                                            if (players[i].Projectiles[j].projRectangle.Intersects(imazalac.bottomRect) && players[i].Projectiles[j].projRectangle.Intersects(imazalac.leftRect))
+                                            if (players[i].Projectiles[j].projRectangle.Intersects(hitTile.bottomRect) && players[i].Projectiles[j].projRectangle.Intersects(hitTile.leftRect))
                                             {
                                                 #region TOPRIGHT
                                                 int too_farx = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
@@ -261,34 +261,34 @@ namespace GolemRumble
                                                 // bounce is forced.
                                                 int too_fary = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj + 1;
                                                 if (too_farx >= 0 && too_farx < Map.Count() && too_fary >= 0 && too_fary < Map[mapx].Count())
-                                                    bazda = Map[too_farx][too_fary];
+                                                    neighbourTile = Map[too_farx][too_fary];
 
-                                                ImazalacKiBazda = false;
-                                                if (smallKat > limitB || bazda.tileType == 1)
+                                                sideBounce = false;
+                                                if (tileAngle > limitB || neighbourTile.tileType == 1)
                                                 {
-                                                    // Together with the next line this gives kat = 2π -
-                                                    // kat, which negates the sine component of the
+                                                    // Together with the next line this gives bounceAngle = 2π -
+                                                    // bounceAngle, which negates the sine component of the
                                                     // direction.
-                                                    ika = (float)(Math.PI * 3 / 2 - kat);
-                                                    kat = (float)(Math.PI / 2 + ika);
-                                                    ImazalacKiBazda = true;
+                                                    reflected = (float)(Math.PI * 3 / 2 - bounceAngle);
+                                                    bounceAngle = (float)(Math.PI / 2 + reflected);
+                                                    sideBounce = true;
                                                 }
                                                 else
                                                 {
-                                                    // Together with the next line this gives kat = 3π -
-                                                    // kat, which is the same as π - kat and negates the
+                                                    // Together with the next line this gives bounceAngle = 3π -
+                                                    // bounceAngle, which is the same as π - bounceAngle and negates the
                                                     // cosine component.
-                                                    ika = (float)(Math.PI * 2 - kat);
-                                                    kat = MathHelper.Pi + ika;
+                                                    reflected = (float)(Math.PI * 2 - bounceAngle);
+                                                    bounceAngle = MathHelper.Pi + reflected;
                                                 }
                                                 // Pushes the projectile out one pixel at a time
                                                 // along the bounce axis until it no longer overlaps
                                                 // the tile. Without this it would still overlap on
                                                 // the next frame and bounce again.
-                                                while (players[i].Projectiles[j].projRectangle.Intersects(imazalac.tileRect))
+                                                while (players[i].Projectiles[j].projRectangle.Intersects(hitTile.tileRect))
                                                 {
                                                     players[i].Projectiles[j].CalculateMiddlePosition();
-                                                    if (!ImazalacKiBazda)
+                                                    if (!sideBounce)
                                                     {
                                                         players[i].Projectiles[j].Position.Y++;
                                                         players[i].Projectiles[j].CalculateMiddlePosition();
@@ -308,33 +308,32 @@ namespace GolemRumble
                                                 removed = true;
                                                 #endregion
                                             }
-                                            else if (players[i].Projectiles[j].projRectangle.Intersects(imazalac.topRect) && players[i].Projectiles[j].projRectangle.Intersects(imazalac.leftRect))
+                                            else if (players[i].Projectiles[j].projRectangle.Intersects(hitTile.topRect) && players[i].Projectiles[j].projRectangle.Intersects(hitTile.leftRect))
                                             {
                                                 #region BOTTOMRIGHT
                                                 int too_farx = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
                                                 int too_fary = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj - 1;
                                                 if (too_farx >= 0 && too_farx < Map.Count() && too_fary >= 0 && too_fary < Map[mapx].Count())
-                                                    bazda = Map[too_farx][too_fary];
+                                                    neighbourTile = Map[too_farx][too_fary];
 
-                                                ImazalacKiBazda = false;
+                                                sideBounce = false;
                                                 // This uses &&, unlike the first corner branch: here
                                                 // the cosine flip needs both the far sector and an
                                                 // open neighbour.
-                                                if (smallKat > limitC && bazda.tileType != 1)
+                                                if (tileAngle > limitC && neighbourTile.tileType != 1)
                                                 {
-                                                    ika = (float)(Math.PI - kat);
-                                                    kat = (ika);
+                                                    bounceAngle = (float)(Math.PI - bounceAngle);
                                                 }
                                                 else
                                                 {
-                                                    ika = (float)(Math.PI * 3 / 2 - kat);
-                                                    kat = (float)(Math.PI / 2 + ika);
-                                                    ImazalacKiBazda = true;
+                                                    reflected = (float)(Math.PI * 3 / 2 - bounceAngle);
+                                                    bounceAngle = (float)(Math.PI / 2 + reflected);
+                                                    sideBounce = true;
                                                 }
-                                                while (players[i].Projectiles[j].projRectangle.Intersects(imazalac.tileRect))
+                                                while (players[i].Projectiles[j].projRectangle.Intersects(hitTile.tileRect))
                                                 {
                                                     players[i].Projectiles[j].CalculateMiddlePosition();
-                                                    if (!ImazalacKiBazda)
+                                                    if (!sideBounce)
                                                     {
                                                         players[i].Projectiles[j].Position.Y--;
                                                         players[i].Projectiles[j].CalculateMiddlePosition();
@@ -352,38 +351,37 @@ namespace GolemRumble
                                                 removed = true;
                                                 #endregion
                                             }
-                                            else if (players[i].Projectiles[j].projRectangle.Intersects(imazalac.topRect) && players[i].Projectiles[j].projRectangle.Intersects(imazalac.rightRect))
+                                            else if (players[i].Projectiles[j].projRectangle.Intersects(hitTile.topRect) && players[i].Projectiles[j].projRectangle.Intersects(hitTile.rightRect))
                                             {
                                                 #region BOTTOMLEFT
-                                                bool ImazalacKiBazda_left = false;
+                                                bool sideBounceLeft = false;
                                                 int too_farx = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
                                                 int too_fary = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj - 1;
                                                 if (too_farx >= 0 && too_farx < Map.Count() && too_fary >= 0 && too_fary < Map[mapx].Count())
-                                                    bazda = Map[too_farx][too_fary];
+                                                    neighbourTile = Map[too_farx][too_fary];
 
-                                                if (smallKat > limitD || smallKat < MathHelper.PiOver2 || bazda.tileType == 1)
+                                                if (tileAngle > limitD || tileAngle < MathHelper.PiOver2 || neighbourTile.tileType == 1)
                                                 {
-                                                    // Gives kat = 4π - kat, the same as -kat, and
+                                                    // Gives bounceAngle = 4π - bounceAngle, the same as -bounceAngle, and
                                                     // is then wrapped back into [0, 2π].
-                                                    ika = (float)(Math.PI * 5 / 2 - kat);
-                                                    kat = (float)(Math.PI * 3 / 2 + ika);
-                                                    if (kat < 0)
-                                                        kat += MathHelper.TwoPi;
-                                                    if (kat > Math.PI * 2)
-                                                        kat -= MathHelper.TwoPi;
+                                                    reflected = (float)(Math.PI * 5 / 2 - bounceAngle);
+                                                    bounceAngle = (float)(Math.PI * 3 / 2 + reflected);
+                                                    if (bounceAngle < 0)
+                                                        bounceAngle += MathHelper.TwoPi;
+                                                    if (bounceAngle > Math.PI * 2)
+                                                        bounceAngle -= MathHelper.TwoPi;
 
-                                                    ImazalacKiBazda_left = true;
+                                                    sideBounceLeft = true;
                                                 }
                                                 else
                                                 {
-                                                    ika = (float)(Math.PI - kat);
-                                                    kat = (ika);
+                                                    bounceAngle = (float)(Math.PI - bounceAngle);
                                                 }
 
-                                                while (players[i].Projectiles[j].projRectangle.Intersects(imazalac.tileRect))
+                                                while (players[i].Projectiles[j].projRectangle.Intersects(hitTile.tileRect))
                                                 {
                                                     players[i].Projectiles[j].CalculateMiddlePosition();
-                                                    if (!ImazalacKiBazda_left)
+                                                    if (!sideBounceLeft)
                                                     {
                                                         players[i].Projectiles[j].Position.Y--;
                                                         players[i].Projectiles[j].CalculateMiddlePosition();
@@ -401,38 +399,38 @@ namespace GolemRumble
                                                 removed = true;
                                                 #endregion
                                             }
-                                            else if (players[i].Projectiles[j].projRectangle.Intersects(imazalac.bottomRect) && players[i].Projectiles[j].projRectangle.Intersects(imazalac.rightRect))
+                                            else if (players[i].Projectiles[j].projRectangle.Intersects(hitTile.bottomRect) && players[i].Projectiles[j].projRectangle.Intersects(hitTile.rightRect))
                                             {
                                                 #region TOPLEFT
-                                                bool ImazalacKiBazda_left = false;
+                                                bool sideBounceLeft = false;
                                                 int too_farx = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
                                                 int too_fary = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj + 1;
                                                 if (too_farx >= 0 && too_farx < Map.Count() && too_fary >= 0 && too_fary < Map[mapx].Count())
-                                                    bazda = Map[too_farx][too_fary];
+                                                    neighbourTile = Map[too_farx][too_fary];
 
-                                                if (smallKat > limitA && bazda.tileType != 1)
+                                                if (tileAngle > limitA && neighbourTile.tileType != 1)
                                                 {
-                                                    ika = (float)(Math.PI * 2 - kat);
-                                                    kat = (MathHelper.Pi + ika);
+                                                    reflected = (float)(Math.PI * 2 - bounceAngle);
+                                                    bounceAngle = (MathHelper.Pi + reflected);
                                                 }
                                                 else
                                                 {
-                                                    // Gives kat = 4π - kat, which is the same as -kat,
+                                                    // Gives bounceAngle = 4π - bounceAngle, which is the same as -bounceAngle,
                                                     // and is wrapped into [0, 2π]. Either way it negates
                                                     // the sine component.
-                                                    ika = (float)(Math.PI * 5 / 2 - kat);
-                                                    kat = (float)(Math.PI * 3 / 2 + ika);
-                                                    if (kat < 0)
-                                                        kat += MathHelper.TwoPi;
-                                                    if (kat > Math.PI * 2)
-                                                        kat -= MathHelper.TwoPi;
-                                                    ImazalacKiBazda_left = true;
+                                                    reflected = (float)(Math.PI * 5 / 2 - bounceAngle);
+                                                    bounceAngle = (float)(Math.PI * 3 / 2 + reflected);
+                                                    if (bounceAngle < 0)
+                                                        bounceAngle += MathHelper.TwoPi;
+                                                    if (bounceAngle > Math.PI * 2)
+                                                        bounceAngle -= MathHelper.TwoPi;
+                                                    sideBounceLeft = true;
                                                 }
 
-                                                while (players[i].Projectiles[j].projRectangle.Intersects(imazalac.tileRect))
+                                                while (players[i].Projectiles[j].projRectangle.Intersects(hitTile.tileRect))
                                                 {
                                                     players[i].Projectiles[j].CalculateMiddlePosition();
-                                                    if (!ImazalacKiBazda_left)
+                                                    if (!sideBounceLeft)
                                                     {
                                                         players[i].Projectiles[j].Position.Y++;
                                                         players[i].Projectiles[j].CalculateMiddlePosition();
@@ -454,7 +452,7 @@ namespace GolemRumble
                                             // Restores the full edges before the flat-wall tests,
                                             // so a corner that was not matched can still be caught
                                             // by a single edge.
-                                            imazalac.ResetEdgeRectangles();
+                                            hitTile.ResetEdgeRectangles();
                                             players[i].Projectiles[j].UpdateCollisionRectangle();
 
                                             // Flat-wall case: no corner matched. The edges are
@@ -462,90 +460,89 @@ namespace GolemRumble
                                             // the approach sector is given back its full length.
                                             if (!removed)
                                             {
-                                                imazalac.topRect = new Rectangle(imazalac.topRect.X + players[i].Projectiles[j].speed, imazalac.topRect.Y, imazalac.topRect.Width - 2 * players[i].Projectiles[j].speed, 1);
-                                                imazalac.bottomRect = new Rectangle(imazalac.bottomRect.X + players[i].Projectiles[j].speed, imazalac.bottomRect.Y, imazalac.bottomRect.Width - 2 * players[i].Projectiles[j].speed, 1);
-                                                imazalac.leftRect = new Rectangle(imazalac.leftRect.X, imazalac.leftRect.Y + players[i].Projectiles[j].speed, 1, imazalac.leftRect.Height - players[i].Projectiles[j].speed * 2);
-                                                imazalac.rightRect = new Rectangle(imazalac.rightRect.X, imazalac.rightRect.Y + players[i].Projectiles[j].speed, 1, imazalac.rightRect.Height - players[i].Projectiles[j].speed * 2);
+                                                hitTile.topRect = new Rectangle(hitTile.topRect.X + players[i].Projectiles[j].speed, hitTile.topRect.Y, hitTile.topRect.Width - 2 * players[i].Projectiles[j].speed, 1);
+                                                hitTile.bottomRect = new Rectangle(hitTile.bottomRect.X + players[i].Projectiles[j].speed, hitTile.bottomRect.Y, hitTile.bottomRect.Width - 2 * players[i].Projectiles[j].speed, 1);
+                                                hitTile.leftRect = new Rectangle(hitTile.leftRect.X, hitTile.leftRect.Y + players[i].Projectiles[j].speed, 1, hitTile.leftRect.Height - players[i].Projectiles[j].speed * 2);
+                                                hitTile.rightRect = new Rectangle(hitTile.rightRect.X, hitTile.rightRect.Y + players[i].Projectiles[j].speed, 1, hitTile.rightRect.Height - players[i].Projectiles[j].speed * 2);
 
                                                 // Approach from the sector between A and B or
                                                 // between C and D restores the top edge; the sector
                                                 // from B to C restores the left edge; anything else
                                                 // restores the right edge.
-                                                if (smallKat >= limitA && smallKat < limitB)
+                                                if (tileAngle >= limitA && tileAngle < limitB)
                                                 {
-                                                    imazalac.topRect = new Rectangle(imazalac.topRect.X - players[i].Projectiles[j].speed, imazalac.topRect.Y, imazalac.topRect.Width + 2 * players[i].Projectiles[j].speed, 1);
+                                                    hitTile.topRect = new Rectangle(hitTile.topRect.X - players[i].Projectiles[j].speed, hitTile.topRect.Y, hitTile.topRect.Width + 2 * players[i].Projectiles[j].speed, 1);
                                                 }
-                                                else if (smallKat >= limitB && smallKat < limitC)
+                                                else if (tileAngle >= limitB && tileAngle < limitC)
                                                 {
-                                                    imazalac.leftRect = new Rectangle(imazalac.leftRect.X, imazalac.leftRect.Y - players[i].Projectiles[j].speed, 1, imazalac.leftRect.Height + players[i].Projectiles[j].speed * 2);
+                                                    hitTile.leftRect = new Rectangle(hitTile.leftRect.X, hitTile.leftRect.Y - players[i].Projectiles[j].speed, 1, hitTile.leftRect.Height + players[i].Projectiles[j].speed * 2);
                                                 }
-                                                else if (smallKat >= limitC && smallKat < limitD)
+                                                else if (tileAngle >= limitC && tileAngle < limitD)
                                                 {
-                                                    imazalac.topRect = new Rectangle(imazalac.topRect.X - players[i].Projectiles[j].speed, imazalac.topRect.Y, imazalac.topRect.Width + 2 * players[i].Projectiles[j].speed, 1);
+                                                    hitTile.topRect = new Rectangle(hitTile.topRect.X - players[i].Projectiles[j].speed, hitTile.topRect.Y, hitTile.topRect.Width + 2 * players[i].Projectiles[j].speed, 1);
                                                 }
                                                 else
                                                 {
-                                                    imazalac.rightRect = new Rectangle(imazalac.rightRect.X, imazalac.rightRect.Y - players[i].Projectiles[j].speed, 1, imazalac.rightRect.Height + players[i].Projectiles[j].speed * 2);
+                                                    hitTile.rightRect = new Rectangle(hitTile.rightRect.X, hitTile.rightRect.Y - players[i].Projectiles[j].speed, 1, hitTile.rightRect.Height + players[i].Projectiles[j].speed * 2);
                                                 }
 
                                                 // The edge tests are independent ifs, so if a
                                                 // projectile touches two edges both reflections are
                                                 // applied in sequence.
-                                                if (players[i].Projectiles[j].projRectangle.Intersects(imazalac.topRect))
+                                                if (players[i].Projectiles[j].projRectangle.Intersects(hitTile.topRect))
                                                 {
-                                                    // Top-edge bounce: π - kat negates the cosine
+                                                    // Top-edge bounce: π - bounceAngle negates the cosine
                                                     // component. The projectile is then lifted out one
                                                     // pixel per step.
-                                                    ika = (float)(Math.PI - kat);
-                                                    kat = (ika);
+                                                    bounceAngle = (float)(Math.PI - bounceAngle);
 
-                                                    while (players[i].Projectiles[j].projRectangle.Intersects(imazalac.tileRect))
+                                                    while (players[i].Projectiles[j].projRectangle.Intersects(hitTile.tileRect))
                                                     {
                                                         players[i].Projectiles[j].Position.Y--;
                                                         players[i].Projectiles[j].UpdateCollisionRectangle();
                                                     }
                                                 }
 
-                                                if (players[i].Projectiles[j].projRectangle.Intersects(imazalac.bottomRect))
+                                                if (players[i].Projectiles[j].projRectangle.Intersects(hitTile.bottomRect))
                                                 {
-                                                    // Bottom-edge bounce: kat becomes 3π - kat, the same
-                                                    // as π - kat, and the projectile is pushed down
+                                                    // Bottom-edge bounce: bounceAngle becomes 3π - bounceAngle, the same
+                                                    // as π - bounceAngle, and the projectile is pushed down
                                                     // until it is clear of the tile.
-                                                    ika = (float)(Math.PI * 2 - kat);
-                                                    kat = MathHelper.Pi + ika;
+                                                    reflected = (float)(Math.PI * 2 - bounceAngle);
+                                                    bounceAngle = MathHelper.Pi + reflected;
 
-                                                    while (players[i].Projectiles[j].projRectangle.Intersects(imazalac.tileRect))
+                                                    while (players[i].Projectiles[j].projRectangle.Intersects(hitTile.tileRect))
                                                     {
                                                         players[i].Projectiles[j].Position.Y++;
                                                         players[i].Projectiles[j].UpdateCollisionRectangle();
                                                     }
                                                 }
 
-                                                if (players[i].Projectiles[j].projRectangle.Intersects(imazalac.rightRect))
+                                                if (players[i].Projectiles[j].projRectangle.Intersects(hitTile.rightRect))
                                                 {
-                                                    // Right-edge bounce: kat becomes 4π - kat, the same
-                                                    // as -kat, wrapped into [0, 2π], and the projectile
+                                                    // Right-edge bounce: bounceAngle becomes 4π - bounceAngle, the same
+                                                    // as -bounceAngle, wrapped into [0, 2π], and the projectile
                                                     // is pushed right until it is clear.
-                                                    ika = (float)(Math.PI * 5 / 2 - kat);
-                                                    kat = (float)(Math.PI * 3 / 2 + ika);
-                                                    if (kat < 0)
-                                                        kat += MathHelper.TwoPi;
-                                                    if (kat > Math.PI * 2)
-                                                        kat -= MathHelper.TwoPi;
-                                                    while (players[i].Projectiles[j].projRectangle.Intersects(imazalac.tileRect))
+                                                    reflected = (float)(Math.PI * 5 / 2 - bounceAngle);
+                                                    bounceAngle = (float)(Math.PI * 3 / 2 + reflected);
+                                                    if (bounceAngle < 0)
+                                                        bounceAngle += MathHelper.TwoPi;
+                                                    if (bounceAngle > Math.PI * 2)
+                                                        bounceAngle -= MathHelper.TwoPi;
+                                                    while (players[i].Projectiles[j].projRectangle.Intersects(hitTile.tileRect))
                                                     {
                                                         players[i].Projectiles[j].Position.X++;
                                                         players[i].Projectiles[j].UpdateCollisionRectangle();
                                                     }
                                                 }
 
-                                                if (players[i].Projectiles[j].projRectangle.Intersects(imazalac.leftRect))
+                                                if (players[i].Projectiles[j].projRectangle.Intersects(hitTile.leftRect))
                                                 {
-                                                    // Left-edge bounce: kat becomes 2π - kat, and the
+                                                    // Left-edge bounce: bounceAngle becomes 2π - bounceAngle, and the
                                                     // projectile is pushed left until it is clear.
-                                                    ika = (float)(Math.PI * 3 / 2 - kat);
-                                                    kat = (float)(Math.PI / 2 + ika);
-                                                    while (players[i].Projectiles[j].projRectangle.Intersects(imazalac.tileRect))
+                                                    reflected = (float)(Math.PI * 3 / 2 - bounceAngle);
+                                                    bounceAngle = (float)(Math.PI / 2 + reflected);
+                                                    while (players[i].Projectiles[j].projRectangle.Intersects(hitTile.tileRect))
                                                     {
                                                         players[i].Projectiles[j].Position.X--;
                                                         players[i].Projectiles[j].UpdateCollisionRectangle();
@@ -553,11 +550,11 @@ namespace GolemRumble
                                                 }
                                             }
 
-                                            players[i].Projectiles[j].angle = kat;
+                                            players[i].Projectiles[j].angle = bounceAngle;
                                             // Edge rectangles are shared tile state, so they are
                                             // reset here so that other code never sees the
                                             // shrunken versions.
-                                            imazalac.ResetEdgeRectangles();
+                                            hitTile.ResetEdgeRectangles();
                                             #endregion
 
                                             // After any wall bounce the projectile stops flying
@@ -616,13 +613,13 @@ namespace GolemRumble
                                     // consecutive segments line up into a strip. The first segment
                                     // has no previous one and gets a rotation of 0.
                                     if (trailOfDoom.Count() != 0)
-                                        trailOfDoom.Add(new Particle(players[i].Projectiles[j].middlePosition, players[i].Projectiles[j].middlePosition, wpnTrailTexture, (int)wpnTrailStunTime, (float)Math.Atan2((float)trailOfDoom[trailOfDoom.Count() - 1].middlePosition.Y - players[i].Projectiles[j].middlePosition.Y, (float)trailOfDoom[trailOfDoom.Count() - 1].middlePosition.X - players[i].Projectiles[j].middlePosition.X), gameTime, 666, Color.White));
+                                        trailOfDoom.Add(new Particle(players[i].Projectiles[j].middlePosition, players[i].Projectiles[j].middlePosition, wpnTrailTexture, (int)wpnTrailStunTime, (float)Math.Atan2(trailOfDoom[trailOfDoom.Count() - 1].middlePosition.Y - players[i].Projectiles[j].middlePosition.Y, trailOfDoom[trailOfDoom.Count() - 1].middlePosition.X - players[i].Projectiles[j].middlePosition.X), gameTime, 666, Color.White));
                                     else
                                         trailOfDoom.Add(new Particle(players[i].Projectiles[j].middlePosition, players[i].Projectiles[j].middlePosition, wpnTrailTexture, (int)wpnTrailStunTime, 0, gameTime, 666, Color.White));
                                     break;
                                 case 2:
                                     if (trailOfDoom2.Count() != 0)
-                                        trailOfDoom2.Add(new Particle(players[i].Projectiles[j].middlePosition, players[i].Projectiles[j].middlePosition, wpnTrailTexture, (int)wpnTrailStunTime, (float)Math.Atan2((float)trailOfDoom2[trailOfDoom2.Count() - 1].middlePosition.Y - players[i].Projectiles[j].middlePosition.Y, (float)trailOfDoom2[trailOfDoom2.Count() - 1].middlePosition.X - players[i].Projectiles[j].middlePosition.X), gameTime, 667, Color.White));
+                                        trailOfDoom2.Add(new Particle(players[i].Projectiles[j].middlePosition, players[i].Projectiles[j].middlePosition, wpnTrailTexture, (int)wpnTrailStunTime, (float)Math.Atan2(trailOfDoom2[trailOfDoom2.Count() - 1].middlePosition.Y - players[i].Projectiles[j].middlePosition.Y, trailOfDoom2[trailOfDoom2.Count() - 1].middlePosition.X - players[i].Projectiles[j].middlePosition.X), gameTime, 667, Color.White));
                                     else
                                         trailOfDoom2.Add(new Particle(players[i].Projectiles[j].middlePosition, players[i].Projectiles[j].middlePosition, wpnTrailTexture, (int)wpnTrailStunTime, 0, gameTime, 667, Color.White));
                                     break;
@@ -738,7 +735,7 @@ namespace GolemRumble
                     // the texture term uses integer division. For example, a texture height of 32
                     // with a 64×64 player gives (16 + 64) / 2 - 20 = 20. The test is checked
                     // against player i but applies its effects to players[1].
-                    if (distance.Length() < -20f + (wpnTrailTexture.Height / 2 + ((float)players[i].playerWidth + (float)players[i].playerHeight) / 2f) / 2f && players[i].playerSel == 2 && trailOfDoom[k].fxSelect == 666 && players[1].graceTimer == 0)
+                    if (distance.Length() < -20f + (wpnTrailTexture.Height / 2 + (players[i].playerWidth + players[i].playerHeight) / 2f) / 2f && players[i].playerSel == 2 && trailOfDoom[k].fxSelect == 666 && players[1].graceTimer == 0)
                     {
                         PE.CreateExplosion(players[1].middlePosition, 1000, gameTime, 750, Color.Red); FX.FX["golemHit"].Play();
                         players[1].stunTimer = wpnTrailStunTime;
@@ -765,7 +762,7 @@ namespace GolemRumble
                     Vector2 distance = (trailOfDoom2[k].middlePosition - players[i].middlePosition);
                     // Mirror of the test above: player 2's trail against the player whose
                     // playerSel is 1, with the effects applied to players[0].
-                    if (distance.Length() < -20f + (wpnTrailTexture.Height / 2 + ((float)players[i].playerWidth + (float)players[i].playerHeight) / 2f) / 2f && players[i].playerSel == 1 && trailOfDoom2[k].fxSelect == 667 && players[0].graceTimer == 0)
+                    if (distance.Length() < -20f + (wpnTrailTexture.Height / 2 + (players[i].playerWidth + players[i].playerHeight) / 2f) / 2f && players[i].playerSel == 1 && trailOfDoom2[k].fxSelect == 667 && players[0].graceTimer == 0)
                     {
                         PE.CreateExplosion(players[0].middlePosition, 1000, gameTime, 750, Color.Red); FX.FX["golemHit"].Play();
                         players[0].stunTimer = wpnTrailStunTime;
