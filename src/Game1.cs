@@ -15,7 +15,7 @@ namespace GolemRumble
 {
     class Game1 : Microsoft.Xna.Framework.Game
     {
-        bool HEIOLENDEBUGMUUTTUJA = false;
+        bool drawDebugShapes = false;
 
         enum gameState
         {
@@ -42,7 +42,7 @@ namespace GolemRumble
         Texture2D ourLogo;
         float ourLogoIntensity;
         float logoTimer;
-        bool logoScreenDoned;
+        bool logoScreenDone;
         List<Texture2D> playerTexturePool = new List<Texture2D>();
         Texture2D beamParticle;
         List<Collectible> Collectibles = new List<Collectible>();
@@ -69,7 +69,7 @@ namespace GolemRumble
         Vector2 bgMovePos = new Vector2(0, 0);
         Vector2 bgPos = new Vector2(0, 0);
         Vector2 bg2Pos = new Vector2(0, 0);
-        Vector2 marjukka = new Vector2(0, 0);
+        Vector2 zeroVector = new Vector2(0, 0);
 
         List<Vector2> PowerUps = new List<Vector2>();
         List<Vector2> Goals = new List<Vector2>();
@@ -161,7 +161,7 @@ namespace GolemRumble
             gameMenu.SetAudio(ref FX);
             CH = new CollisionHandler(Content);
             
-            logoTimer = (float)originalLogoTimer;
+            logoTimer = originalLogoTimer;
 
             base.Initialize();
         }
@@ -183,31 +183,21 @@ namespace GolemRumble
             tiledMaps.Add(Content.Load<TiledLib.Map>("v3Asytestimap2"));
             tiledMaps.Add(Content.Load<TiledLib.Map>("v3testimap6"));
 
-            Texture2D temp;
-            temp = Content.Load<Texture2D>("Background_1");
-            BGs.Add(temp);
-            temp = Content.Load<Texture2D>("Background_2");
-            BGs.Add(temp);
-            temp = Content.Load<Texture2D>("Level_1_Paint_over_TEST");
-            Overlays.Add(temp);
-            temp = Content.Load<Texture2D>("Level_2_Paint_over_TEST");
-            Overlays.Add(temp);
-            temp = Content.Load<Texture2D>("particleStar");
-            PE.AddTexture(temp);
+            BGs.Add(Content.Load<Texture2D>("Background_1"));
+            BGs.Add(Content.Load<Texture2D>("Background_2"));
+            Overlays.Add(Content.Load<Texture2D>("Level_1_Paint_over_TEST"));
+            Overlays.Add(Content.Load<Texture2D>("Level_2_Paint_over_TEST"));
+            PE.AddTexture(Content.Load<Texture2D>("particleStar"));
             beamParticle = Content.Load<Texture2D>("beam_particle_2");
             PE.AddTexture(beamParticle);
 
             gameMenu.SetMaps(ref tiledMaps);
 
             //Load players
-            temp = Content.Load<Texture2D>("woodgolem_1_sheet_new");
-            playerTexturePool.Add(temp);
-            temp = Content.Load<Texture2D>("woodgolem_2_sheet_new3");
-            playerTexturePool.Add(temp);
-            temp = Content.Load<Texture2D>("stonegolem_anim_sheet1");
-            playerTexturePool.Add(temp);
-            temp = Content.Load<Texture2D>("stonegolem_anim_sheet2_ver4");
-            playerTexturePool.Add(temp);
+            playerTexturePool.Add(Content.Load<Texture2D>("woodgolem_1_sheet_new"));
+            playerTexturePool.Add(Content.Load<Texture2D>("woodgolem_2_sheet_new3"));
+            playerTexturePool.Add(Content.Load<Texture2D>("stonegolem_anim_sheet1"));
+            playerTexturePool.Add(Content.Load<Texture2D>("stonegolem_anim_sheet2_ver4"));
             ourLogo = Content.Load<Texture2D>("logo");
 
 
@@ -372,8 +362,8 @@ namespace GolemRumble
                 bgPos.Y + bgMovePos.Y >= 0 ||
                 (bgMovePos.X == 0 && bgMovePos.Y == 0))
             {
-                bool asd = true;
-                while (asd)
+                bool searching = true;
+                while (searching)
                 {
                     // X steps lie in -0.5..0.5 and Y in -0.25..0.25 px per frame; zero is possible
                     // but is replaced the next frame by the zero check.
@@ -384,7 +374,7 @@ namespace GolemRumble
                         bgPos.Y + bgMovePos.Y > -100 &&
                         bgPos.Y + bgMovePos.Y < 0)
                     {
-                        asd = false;
+                        searching = false;
                     }
                 }
             }
@@ -441,7 +431,7 @@ namespace GolemRumble
         /// other than Enter, a pad button, or the timer running out jumps to -900 ms, after which
         /// the logo fades until its intensity goes below zero.
         /// </summary>
-        private void HandleLogoLogix()
+        private void HandleLogoLogic()
         {
             if (ourLogoIntensity < 1.0f && logoTimer > 1000)
             {
@@ -479,7 +469,7 @@ namespace GolemRumble
             // "logoTimer <= 0" checks let the menu and game run.
             if (logoTimer < 0 && ourLogoIntensity < 0)
             {
-                logoScreenDoned = true;
+                logoScreenDone = true;
                 ourLogoIntensity = 0.0f;
                 logoTimer = -1.0f;
             }
@@ -501,12 +491,12 @@ namespace GolemRumble
             deltaTime = currTime - prevTime;
             prevTime = currTime;
 
-            if (!logoScreenDoned)
+            if (!logoScreenDone)
             {
-                HandleLogoLogix();
+                HandleLogoLogic();
             }
 
-            if (logoScreenDoned)
+            if (logoScreenDone)
             {
                 gameControls.Begin(deltaTime);
             }
@@ -719,17 +709,17 @@ namespace GolemRumble
                                 }
                                 if (gameOptions.CoresOn && players[i].goalMarks >= gameOptions.CoreLimit)
                                 {
-                                    players[i].isMoarEpic = true;
+                                    players[i].isWinner = true;
                                     hudPainter.DrawFlagVictory();
                                 }
                                 if (gameOptions.ScoreLimitOn && players[i].score >= gameOptions.ScoreLimit)
                                 {
-                                    players[i].isMoarEpic = true;
+                                    players[i].isWinner = true;
                                     hudPainter.DrawScoreVictory();
                                 }
                                 if (gameOptions.ComboLimitOn && players[i].combo >= gameOptions.ComboLimit)
                                 {
-                                    players[i].isMoarEpic = true;
+                                    players[i].isWinner = true;
                                     hudPainter.DrawComboVictory();
                                 }
                                 // On time-out each enabled criterion gives a point to whoever
@@ -738,8 +728,8 @@ namespace GolemRumble
                                 // winners.
                                 if (gameOptions.TimeLimitOn && timeLimit <= 0)
                                 {
-                                    int coreWins = 0;
-                                    int otherwayWins = 0;
+                                    int playerOneWins = 0;
+                                    int playerTwoWins = 0;
                                     hudPainter.DrawTimeOver();
 
                                     // Only players[0] and players[1] are compared, so this assumes
@@ -748,11 +738,11 @@ namespace GolemRumble
                                     {
                                         if (players[0].score > players[1].score)
                                         {
-                                            coreWins += 1;
+                                            playerOneWins += 1;
                                         }
                                         if (players[0].score < players[1].score)
                                         {
-                                            otherwayWins += 1;
+                                            playerTwoWins += 1;
                                         }
                                     }
 
@@ -760,11 +750,11 @@ namespace GolemRumble
                                     {
                                         if (players[0].goalMarks > players[1].goalMarks)
                                         {
-                                            coreWins += 1;
+                                            playerOneWins += 1;
                                         }
                                         if (players[0].goalMarks < players[1].goalMarks)
                                         {
-                                            otherwayWins += 1;
+                                            playerTwoWins += 1;
                                         }
                                     }
 
@@ -772,25 +762,25 @@ namespace GolemRumble
                                     {
                                         if (players[0].combo > players[1].combo)
                                         {
-                                            coreWins += 1;
+                                            playerOneWins += 1;
                                         }
                                         if (players[0].combo < players[1].combo)
                                         {
-                                            otherwayWins += 1;
+                                            playerTwoWins += 1;
                                         }
                                     }
-                                    if (coreWins > otherwayWins)
+                                    if (playerOneWins > playerTwoWins)
                                     {
-                                        players[0].isMoarEpic = true;
+                                        players[0].isWinner = true;
                                     }
-                                    else if (coreWins < otherwayWins)
+                                    else if (playerOneWins < playerTwoWins)
                                     {
-                                        players[1].isMoarEpic = true;
+                                        players[1].isWinner = true;
                                     }
-                                    else if (coreWins == otherwayWins)
+                                    else if (playerOneWins == playerTwoWins)
                                     {
-                                        players[0].isMoarEpic = true;
-                                        players[1].isMoarEpic = true;
+                                        players[0].isWinner = true;
+                                        players[1].isWinner = true;
                                     }
                                 }
                                 victoryPoseTimer = 5000.0f;
@@ -802,8 +792,8 @@ namespace GolemRumble
                                 {
                                     timeEnded = false;
                                 }
-                                gameMenu.SetWinner(players[0].isMoarEpic, players[1].isMoarEpic);
-                                hudPainter.SetWinner(players[0].isMoarEpic, players[1].isMoarEpic);
+                                gameMenu.SetWinner(players[0].isWinner, players[1].isWinner);
+                                hudPainter.SetWinner(players[0].isWinner, players[1].isWinner);
                             }
                         }
 
@@ -850,7 +840,7 @@ namespace GolemRumble
                 }
             }
 
-            if (logoScreenDoned)
+            if (logoScreenDone)
             {
                 gameControls.End();
             }
@@ -872,22 +862,22 @@ namespace GolemRumble
 
         private void DrawPlayers()
         {
-            Vector2 plasma = new Vector2(-50, 16);
+            Vector2 arrowOrigin = new Vector2(-50, 16);
             Rectangle pixelDemRect = new Rectangle(0, 0, 2, 2);
-            Vector2 dicks = new Vector2(0, 0);
+            Vector2 sphereEdgeOrigin = new Vector2(0, 0);
             for (int i = 0; i < players.Count(); i++)
             {
-                plasma.X = -50; //Silly stuff
-                plasma.Y = 16;  //Silly stuff
-                dicks.X = players[i].collSphere.Radius;  
-                dicks.Y = 0;
+                arrowOrigin.X = -50; //Silly stuff
+                arrowOrigin.Y = 16;  //Silly stuff
+                sphereEdgeOrigin.X = players[i].collSphere.Radius;  
+                sphereEdgeOrigin.Y = 0;
                 
-                if (HEIOLENDEBUGMUUTTUJA)
+                if (drawDebugShapes)
                 {
 
-                    Color random55 = new Color(random.Next(0, 255), random.Next(0, 255), random.Next(0, 255));
+                    Color debugColor = new Color(random.Next(0, 255), random.Next(0, 255), random.Next(0, 255));
 
-                    spriteBatch.Draw(pixel, players[i].PlayerRectangle, null, random55, 0f, marjukka, SpriteEffects.None, 0.99f);
+                    spriteBatch.Draw(pixel, players[i].PlayerRectangle, null, debugColor, 0f, zeroVector, SpriteEffects.None, 0.99f);
                     spriteBatch.Draw(pixel,
                         new Vector2(players[i].collSphere.Center.X,
                         players[i].collSphere.Center.Y),
@@ -908,7 +898,7 @@ namespace GolemRumble
                                 players[i].collSphere.Center.Y),
                             null,
                             Color.Black, j * MathHelper.ToRadians(1),
-                            dicks, 1.0f,
+                            sphereEdgeOrigin, 1.0f,
                             SpriteEffects.None,
                             1.0f);
                     }
@@ -923,10 +913,10 @@ namespace GolemRumble
                             null,
                             players[i].throwAngle[j].color,
                             players[i].throwAngle[j].angle,
-                            plasma, 1.0f, SpriteEffects.None, 1.0f);
+                            arrowOrigin, 1.0f, SpriteEffects.None, 1.0f);
 
                     }
-                    plasma.Y = 1;
+                    arrowOrigin.Y = 1;
                     foreach (AimingArrow aimingArrow in players[i].pebblesBetweenThrowAngles)
                     {
                         spriteBatch.Draw(pixel,
@@ -934,7 +924,7 @@ namespace GolemRumble
                             pixelDemRect,
                             aimingArrow.color,
                             aimingArrow.angle,
-                            plasma, 1.0f, SpriteEffects.None, 1.0f);
+                            arrowOrigin, 1.0f, SpriteEffects.None, 1.0f);
                     }
                 }
                 // Animation rows from 16 up are taken from the falling sheet, shifted back by 16
@@ -943,13 +933,13 @@ namespace GolemRumble
                 {
                     spriteBatch.Draw(players[i].playerTexture, new Rectangle((int)players[i].Position.X, (int)players[i].Position.Y, players[i].playerWidth, players[i].playerHeight),
                         new Rectangle(players[i].animFrame * players[i].playerWidth, players[i].animState * players[i].playerHeight, players[i].playerWidth, players[i].playerHeight),
-                        Color.White * players[i].opacity, 0f, marjukka, SpriteEffects.None, (float)players[i].PlayerRectangle.Bottom / (float)SCREEN_HEIGHT);
+                        Color.White * players[i].opacity, 0f, zeroVector, SpriteEffects.None, (float)players[i].PlayerRectangle.Bottom / (float)SCREEN_HEIGHT);
                 }
                 else
                 {
                     spriteBatch.Draw(players[i].fallingTexture, new Rectangle((int)players[i].Position.X, (int)players[i].Position.Y, players[i].playerWidth, players[i].playerHeight),
                         new Rectangle(players[i].animFrame * players[i].playerWidth, (players[i].animState-16) * players[i].playerHeight, players[i].playerWidth, players[i].playerHeight),
-                        Color.White * players[i].opacity, 0f, marjukka, SpriteEffects.None, (float)players[i].PlayerRectangle.Bottom / (float)SCREEN_HEIGHT);
+                        Color.White * players[i].opacity, 0f, zeroVector, SpriteEffects.None, (float)players[i].PlayerRectangle.Bottom / (float)SCREEN_HEIGHT);
                 }
 
                 for (int j = 0; j < players[i].Projectiles.Count(); j++)
@@ -963,10 +953,10 @@ namespace GolemRumble
                             (float)players[i].Projectiles[j].projRectangle.Bottom / (float)SCREEN_HEIGHT);
                     }
 
-                    spriteBatch.Draw(playerShadow, players[i].Projectiles[j].shadowRectangle, null, Color.White, 0f, marjukka, SpriteEffects.None, 0.02f);
+                    spriteBatch.Draw(playerShadow, players[i].Projectiles[j].shadowRectangle, null, Color.White, 0f, zeroVector, SpriteEffects.None, 0.02f);
 
                 }
-                spriteBatch.Draw(playerShadow, players[i].PlayerRectangle, null, Color.White, 0f, marjukka, SpriteEffects.None, 0.02f);
+                spriteBatch.Draw(playerShadow, players[i].PlayerRectangle, null, Color.White, 0f, zeroVector, SpriteEffects.None, 0.02f);
                 Window.Title = "Lol, plr1 position: " + players[0].middlePosition.X;
 
             }
@@ -978,7 +968,7 @@ namespace GolemRumble
         {
             if (gameOptions.levelSelect == 0 || gameOptions.levelSelect == 1)
             {
-                spriteBatch.Draw(BGs[gameOptions.levelSelect], bgPos, null, Color.White, 0f, marjukka, 1.0f, SpriteEffects.None, 0f);
+                spriteBatch.Draw(BGs[gameOptions.levelSelect], bgPos, null, Color.White, 0f, zeroVector, 1.0f, SpriteEffects.None, 0f);
                 
             }
             
@@ -987,22 +977,21 @@ namespace GolemRumble
         private void DrawGround()
         {
 
-            spriteBatch.Draw(Overlays[gameOptions.levelSelect], Screen, null, Color.White, 0f, marjukka, SpriteEffects.None, 0.0151f);
+            spriteBatch.Draw(Overlays[gameOptions.levelSelect], Screen, null, Color.White, 0f, zeroVector, SpriteEffects.None, 0.0151f);
 
         }
 
         private void DrawSecondGround()
         {
             // Source rectangle in the tile atlas, one tile in size, moved to each tile's texLoc.
-            Rectangle griderPerper = new Rectangle(0, 0, Tile.tileWidth, Tile.tileHeight);
+            Rectangle sourceRect = new Rectangle(0, 0, Tile.tileWidth, Tile.tileHeight);
             for (int i = 0; i < map.Count(); i++)
             {
 
                 for (int j = 0; j < map[i].Count(); j++)
                 {
-                    griderPerper.X = (int)map[i][j].texLoc.X;
-                    griderPerper.Y = (int)map[i][j].texLoc.Y;
-                    Color tyle = new Color(random.Next(1, 255), random.Next(1, 255), random.Next(1, 255));
+                    sourceRect.X = (int)map[i][j].texLoc.X;
+                    sourceRect.Y = (int)map[i][j].texLoc.Y;
 
 
                     // Tiles in the bottom strip (Y over 670) draw flat as ground at 0.016,
@@ -1011,35 +1000,35 @@ namespace GolemRumble
                     {
                         spriteBatch.Draw(tileAtlas,
                                 map[i][j].tileRect,
-                                griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.016f);
+                                sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.016f);
                     }
                     else if(map[i][j].tileType != 3 && map[i][j].tileType != 2 && map[i][j].tileType != 1 && eyeCandyMap[i][j].tileType != 123 && map[i][j].tileType != 666 && map[i][j].tileType != 13 )
                     {
                         spriteBatch.Draw(tileAtlas,
                                 map[i][j].tileRect,
-                                griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(map[i][j].tileRect.Bottom + 5) / (float)SCREEN_HEIGHT);
+                                sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(map[i][j].tileRect.Bottom + 5) / (float)SCREEN_HEIGHT);
                     }
                     else if (map[i][j].tileType == 1)
                     {
                         spriteBatch.Draw(tileAtlas,
                                 map[i][j].tileRect,
-                                griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.016f);
+                                sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.016f);
                     }
                     else if (map[i][j].tileType == 3)
                     {
                         spriteBatch.Draw(tileAtlas,
                                 map[i][j].tileRect,
-                                griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.0152f);
+                                sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.0152f);
                     }
                     else if (map[i][j].tileType == 2 || eyeCandyMap[i][j].tileType == 123)
                     {
                         if (map[i][j].tileType == 2)
                         {
-                            spriteBatch.Draw(tileAtlas, map[i][j].tileRect, griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.015f);
+                            spriteBatch.Draw(tileAtlas, map[i][j].tileRect, sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.015f);
                         }
                         else if (eyeCandyMap[i][j].tileType == 123)
                         {
-                            spriteBatch.Draw(tileAtlas, map[i][j].tileRect, griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.015f);
+                            spriteBatch.Draw(tileAtlas, map[i][j].tileRect, sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.015f);
                         }
 
                     }
@@ -1047,7 +1036,7 @@ namespace GolemRumble
                     {
                         spriteBatch.Draw(tileAtlas,
                                 map[i][j].tileRect,
-                                griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.999f);
+                                sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.999f);
                     } 
                     else if (map[i][j].tileType == 13)
                     {
@@ -1055,13 +1044,13 @@ namespace GolemRumble
                         {
                             spriteBatch.Draw(tileAtlas,
                                     map[i][j].tileRect,
-                                    griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(map[i][j].tileRect.Bottom + 5) / (float)SCREEN_HEIGHT);
+                                    sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(map[i][j].tileRect.Bottom + 5) / (float)SCREEN_HEIGHT);
                         }
                         if (gameOptions.levelSelect == 1)
                         {
                             spriteBatch.Draw(tileAtlas,
                                     map[i][j].tileRect,
-                                    griderPerper, lawnColor, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(map[i][j].tileRect.Bottom + 5) / (float)SCREEN_HEIGHT);
+                                    sourceRect, lawnColor, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(map[i][j].tileRect.Bottom + 5) / (float)SCREEN_HEIGHT);
                         }
                     }
                 }
@@ -1071,44 +1060,44 @@ namespace GolemRumble
 
         private void DrawEyeCandyGround()
         {
-            Rectangle griderPerper = new Rectangle(0, 0, Tile.tileWidth, Tile.tileHeight);
+            Rectangle sourceRect = new Rectangle(0, 0, Tile.tileWidth, Tile.tileHeight);
             foreach (List<Tile> l in eyeCandyMap)
             {
                 foreach (Tile t in l)
                 {
 
-                    griderPerper.X = (int)t.texLoc.X;
-                    griderPerper.Y = (int)t.texLoc.Y;
+                    sourceRect.X = (int)t.texLoc.X;
+                    sourceRect.Y = (int)t.texLoc.Y;
                     if (t.tileType == 123)
                     {
                         spriteBatch.Draw(tileAtlas,
                                 t.tileRect,
-                                griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.016f);
+                                sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.016f);
                     }
                     if (t.tileType == 666)
                     {
                         spriteBatch.Draw(tileAtlas,
                                 t.tileRect,
-                                griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.999f);
+                                sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.999f);
                     }
                     if (t.tileType == 456)
                     {
                         spriteBatch.Draw(tileAtlas,
                                 t.tileRect,
-                                griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.016f);
+                                sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.016f);
                     }
 
                     if (t.tileType == 4)
                     {
                         spriteBatch.Draw(tileAtlas,
                                 t.tileRect,
-                                griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.016f);
+                                sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, 0.016f);
                     }
                     if (t.tileType == 12)
                     {
                         spriteBatch.Draw(tileAtlas,
                                 t.tileRect,
-                                griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(t.tileRect.Bottom + 1) / (float)SCREEN_HEIGHT);
+                                sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(t.tileRect.Bottom + 1) / (float)SCREEN_HEIGHT);
                     }
                     if (t.tileType == 14)
                     {
@@ -1116,13 +1105,13 @@ namespace GolemRumble
                         {
                             spriteBatch.Draw(tileAtlas,
                                 t.tileRect,
-                                griderPerper, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(t.tileRect.Bottom + 5 + Tile.tileHeight) / (float)SCREEN_HEIGHT);
+                                sourceRect, Color.White, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(t.tileRect.Bottom + 5 + Tile.tileHeight) / (float)SCREEN_HEIGHT);
                         }
                         if (gameOptions.levelSelect == 1)
                         {
                             spriteBatch.Draw(tileAtlas,
                                 t.tileRect,
-                                griderPerper, lawnColor, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(t.tileRect.Bottom + 5 + Tile.tileHeight) / (float)SCREEN_HEIGHT);
+                                sourceRect, lawnColor, 0f, new Vector2(0, 0), SpriteEffects.None, (float)(t.tileRect.Bottom + 5 + Tile.tileHeight) / (float)SCREEN_HEIGHT);
                         }
                     }
                 }
@@ -1160,12 +1149,12 @@ namespace GolemRumble
             }
             //Pillar of cores
 
-            spriteBatch.Draw(PillarOfLight, pillarVector, null, pillarColor * (PillarOfLightIntensity), 0f, marjukka, 1.0f, SpriteEffects.None, (float)map[(int)Goals[Collectibles[collectibleIndex].goalSel].X][(int)Goals[Collectibles[collectibleIndex].goalSel].Y].tileRect.Y / (float)SCREEN_HEIGHT );
+            spriteBatch.Draw(PillarOfLight, pillarVector, null, pillarColor * (PillarOfLightIntensity), 0f, zeroVector, 1.0f, SpriteEffects.None, (float)map[(int)Goals[Collectibles[collectibleIndex].goalSel].X][(int)Goals[Collectibles[collectibleIndex].goalSel].Y].tileRect.Y / (float)SCREEN_HEIGHT );
 
             // Particles start at a random height within a tile's height above the pillar base,
             // shifted right by the intensity.
-            Vector2 pariiiiii = new Vector2((int)pillarVector.X + (int)(PillarOfLightIntensity * (20 + Tile.tileWidth)), pillarVector.Y + PillarOfLight.Height - random.Next(40, Tile.tileHeight + 40));
-            PE.TimedEffects.Add(new ParticleEffectHolder(pariiiiii, 1, 2000, particleColor, 1.0f, 2, 5));
+            Vector2 particlePos = new Vector2((int)pillarVector.X + (int)(PillarOfLightIntensity * (20 + Tile.tileWidth)), pillarVector.Y + PillarOfLight.Height - random.Next(40, Tile.tileHeight + 40));
+            PE.TimedEffects.Add(new ParticleEffectHolder(particlePos, 1, 2000, particleColor, 1.0f, 2, 5));
         }
 
         private void DrawTrailsOfDoom()
@@ -1248,7 +1237,7 @@ namespace GolemRumble
             // the logo draws until then.
             if (logoTimer < 0)
             {
-                spriteBatch.Draw(pixel, Screen, null, Color.Black * ourLogoIntensity, 0f, marjukka, SpriteEffects.None, 1.0f);
+                spriteBatch.Draw(pixel, Screen, null, Color.Black * ourLogoIntensity, 0f, zeroVector, SpriteEffects.None, 1.0f);
                 DrawParticles();
                 if (state == (int)gameState.MENU)
                 {

@@ -39,7 +39,7 @@ namespace GolemRumble
 
         private float crosshairTurnSpeed = 0.1f;
         private float keyboardCrosshairTurnSpeed = 0.1f;
-        public double crossAngle = (double)(Math.PI / 2f);
+        public double crossAngle = Math.PI / 2f;
         private Vector2 aimingDirection = new Vector2(0f, 0f);
         public List<AimingArrow> throwAngle = new List<AimingArrow>();
         public List<AimingArrow> pebblesBetweenThrowAngles = new List<AimingArrow>();
@@ -64,7 +64,7 @@ namespace GolemRumble
         public bool isCarrying = false;
         public bool flashyFlashy = false;
         public bool slotMachineIsRunning = false;
-        public bool isMoarEpic = false;
+        public bool isWinner = false;
         public bool altAiming = false;
         public BoundingSphere collSphere = new BoundingSphere();
 
@@ -81,7 +81,7 @@ namespace GolemRumble
         private float ctrlLeftMotor = 0f;
         private float ctrlRightMotor = 0f;
 
-        private float tempangle;
+        private float stickAngle;
 
         public int animState;
         public int animFrame;
@@ -370,10 +370,10 @@ namespace GolemRumble
 
             // Width / 2 and Height / 2 are integer divisions, so an odd-sized tile loses half a
             // pixel.
-            float cornerDistance_sq = ((float)circleDistance.X - rect.Width / 2) * ((float)circleDistance.X - rect.Width / 2) +
-                ((float)circleDistance.Y - rect.Height / 2) * ((float)circleDistance.Y - rect.Height / 2);
+            float cornerDistance_sq = (circleDistance.X - rect.Width / 2) * (circleDistance.X - rect.Width / 2) +
+                (circleDistance.Y - rect.Height / 2) * (circleDistance.Y - rect.Height / 2);
 
-            return (cornerDistance_sq <= (float)circle.Radius * (float)circle.Radius);
+            return (cornerDistance_sq <= circle.Radius * circle.Radius);
         }
 
         private void CircleCollisionMethod(List<List<Tile>> map)
@@ -436,46 +436,42 @@ namespace GolemRumble
             double beginAngle = 0;
             double middleAngle = (Math.PI);
 
-            
-            float r = 0;
 
             GamePadThumbSticks ThumbSticks = gpad.ThumbSticks;
             if (!altAiming) {
                 if ((ThumbSticks.Right.X >= thumbStickDeadZone) || (ThumbSticks.Right.X <= -thumbStickDeadZone) || (ThumbSticks.Right.Y >= thumbStickDeadZone) || (ThumbSticks.Right.Y <= -thumbStickDeadZone)) {
                     // Y is negated because stick Y points up while screen Y points down. This
                     // keeps the crosshair on the side the stick is pushed.
-                    r = (float)Math.Atan2(-gpad.ThumbSticks.Right.Y, gpad.ThumbSticks.Right.X);
-                    tempangle = r;
+                    stickAngle = (float)Math.Atan2(-gpad.ThumbSticks.Right.Y, gpad.ThumbSticks.Right.X);
                     // Maps the atan2 result from -π..π into 0..2π before comparing it with the
                     // current angle.
-                    if (tempangle > 2 * Math.PI) {
-                        tempangle -= (float)(Math.PI * 2);
+                    if (stickAngle > 2 * Math.PI) {
+                        stickAngle -= (float)(Math.PI * 2);
                     }
-                    if (tempangle < 0) {
-                        tempangle += (float)(Math.PI * 2);
+                    if (stickAngle < 0) {
+                        stickAngle += (float)(Math.PI * 2);
                     }
                     // Wrapping the difference makes the crosshair turn the short way round.
                     // Clamping it to crosshairTurnSpeed limits the turn to 0.1 rad per update, so
                     // a stick flicked to the opposite side sweeps over about 31 updates instead of
                     // jumping.
-                    float dr = WrapAngle(tempangle - (float)angle);
-                    dr = MathHelper.Clamp(dr, -(float)crosshairTurnSpeed, (float)crosshairTurnSpeed);
-                    angle = (double)WrapAngle((float)angle + dr);
+                    float dr = WrapAngle(stickAngle - (float)angle);
+                    dr = MathHelper.Clamp(dr, -crosshairTurnSpeed, crosshairTurnSpeed);
+                    angle = WrapAngle((float)angle + dr);
                 }
             }
             if (altAiming) {
                 if ((ThumbSticks.Left.X >= thumbStickDeadZone) || (ThumbSticks.Left.X <= -thumbStickDeadZone) || (ThumbSticks.Left.Y >= thumbStickDeadZone) || (ThumbSticks.Left.Y <= -thumbStickDeadZone)) {
-                    r = (float)Math.Atan2(-gpad.ThumbSticks.Left.Y, gpad.ThumbSticks.Left.X);
-                    tempangle = r;
-                    if (tempangle > 2 * Math.PI) {
-                        tempangle -= (float)(Math.PI * 2);
+                    stickAngle = (float)Math.Atan2(-gpad.ThumbSticks.Left.Y, gpad.ThumbSticks.Left.X);
+                    if (stickAngle > 2 * Math.PI) {
+                        stickAngle -= (float)(Math.PI * 2);
                     }
-                    if (tempangle < 0) {
-                        tempangle += (float)(Math.PI * 2);
+                    if (stickAngle < 0) {
+                        stickAngle += (float)(Math.PI * 2);
                     }
-                    float dr = WrapAngle(tempangle - (float)angle);
-                    dr = MathHelper.Clamp(dr, -(float)crosshairTurnSpeed, (float)crosshairTurnSpeed);
-                    angle = (double)WrapAngle((float)angle + dr);
+                    float dr = WrapAngle(stickAngle - (float)angle);
+                    dr = MathHelper.Clamp(dr, -crosshairTurnSpeed, crosshairTurnSpeed);
+                    angle = WrapAngle((float)angle + dr);
                 }
             }
             bool keyboardUp = false;
@@ -508,10 +504,10 @@ namespace GolemRumble
             }
         }
 
-        private void HandleAnimationLogix(double victoryPoseTimer)
+        private void HandleAnimationLogic(double victoryPoseTimer)
         {
             // While the victory pose timer is at or below 5000, the pose is forced. State 32 loops
-            // when isMoarEpic is set; otherwise state 16 plays and holds on frame 15. The frame
+            // when isWinner is set; otherwise state 16 plays and holds on frame 15. The frame
             // length depends on characterSelected.
             if (victoryPoseTimer <= 5000f) {
                 if (characterSelected == 0) {
@@ -520,7 +516,7 @@ namespace GolemRumble
                 if (characterSelected == 2) {
                     maxAnimTimer = 45f;
                 }
-                if (isMoarEpic) {
+                if (isWinner) {
                     animState = 32;
                 } else {
                     animState = 16;
@@ -568,7 +564,7 @@ namespace GolemRumble
                 }
             } else {
                 if (animFrame >= 15) {
-                    if (isMoarEpic) {
+                    if (isWinner) {
                         animFrame = 0;
                     } else {
                         animFrame = 15;
@@ -923,7 +919,7 @@ namespace GolemRumble
             crosshairPosition.X = middlePosition.X + (float)((crossRadius) * Math.Cos(crossAngle));
             crosshairPosition.Y = middlePosition.Y + (float)((crossRadius) * Math.Sin(crossAngle));
             
-            HandleAnimationLogix(Game1.victoryPoseTimer);
+            HandleAnimationLogic(Game1.victoryPoseTimer);
             // Collision runs after movement and may push Position again. The throw arc is computed
             // afterwards from the middlePosition it leaves behind.
             CircleCollisionMethod(Game1.map);

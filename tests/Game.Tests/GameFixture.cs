@@ -40,9 +40,9 @@ namespace GolemRumble.Tests
             Game.RunOneFrame();
             NumLock(true);
             Press(Keys.Enter);
-            LogoLeftByEnter = Get<bool>(Game, "logoScreenDoned");
+            LogoLeftByEnter = Get<bool>(Game, "logoScreenDone");
             Press(Keys.Space);
-            WaitFor(() => Get<bool>(Game, "logoScreenDoned"));
+            WaitFor(() => Get<bool>(Game, "logoScreenDone"));
         }
 
         internal GameMenu Menu => Get<GameMenu>(Game, "gameMenu");

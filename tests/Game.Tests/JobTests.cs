@@ -64,7 +64,7 @@ namespace GolemRumble.Tests
                 game.Place(one, game.GoalCentre(core.goalSel));
                 Assert.Equal(mark, one.goalMarks);
             }
-            Assert.True(one.isMoarEpic);
+            Assert.True(one.isWinner);
             // The pose counts down from 5000 to 0.
             Assert.InRange(Game1.victoryPoseTimer, 0, 5000);
 

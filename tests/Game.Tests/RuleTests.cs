@@ -318,8 +318,8 @@ namespace GolemRumble.Tests
             Assert.False(core.collected);
             Assert.Equal(2, one.combo);
             game.Frames(2);
-            Assert.True(one.isMoarEpic);
-            Assert.False(two.isMoarEpic);
+            Assert.True(one.isWinner);
+            Assert.False(two.isWinner);
             Assert.Equal(1, GameFixture.Get<int>(game.Menu, "winner"));
             Game1.gameOptions.ComboLimitOn = false;
         }
@@ -373,8 +373,8 @@ namespace GolemRumble.Tests
             Assert.Equal(1, one.goalMarks);
             GameFixture.Set(game.Game, "timeLimit", 0.0);
             game.Frames(2);
-            Assert.True(one.isMoarEpic);
-            Assert.False(Game1.players[1].isMoarEpic);
+            Assert.True(one.isWinner);
+            Assert.False(Game1.players[1].isWinner);
             Assert.True(GameFixture.Get<bool>(game.Game, "timeEnded"));
 
             Game1.gameOptions.ScoreLimitOn = true;
@@ -387,7 +387,7 @@ namespace GolemRumble.Tests
             Assert.True(Game1.victoryPoseTimer > 5000);
             game.Place(one, game.GoalCentre(core.goalSel));
             Assert.Equal(15, one.score);
-            Assert.True(one.isMoarEpic);
+            Assert.True(one.isWinner);
             Assert.False(GameFixture.Get<bool>(game.Game, "timeEnded"));
             Game1.gameOptions.ScoreLimitOn = false;
         }
