@@ -59,7 +59,7 @@ namespace GolemRumble
         private double turnSpeedChangeTime = 20;
         private double flySoundTimer = 100;
         private double animTimer = 100;
-        private Color tempColor = new Color(0.6f, 1f, 0.2f);
+        private Color trailColor = new Color(0.6f, 1f, 0.2f);
         #endregion
         #region Constructor
         /// <summary>
@@ -115,7 +115,7 @@ namespace GolemRumble
                     flyTimer = 10000;
                     anglespeed = 0.066;
                     // Subtracting Pi turns the Atan2 heading into the rotation applied to the down
-                    // vector (0,1) in the Routine methods.
+                    // vector (0,1) in the Move methods.
                     angle = (float)(Math.Atan2((destPos.Y - startPos.Y), (destPos.X - startPos.X))) - MathHelper.Pi;
                     if (side == true)
                     {
@@ -154,15 +154,13 @@ namespace GolemRumble
                     flyTimer = 10000;
                     anglespeed = 0.033;
 
-                    Vector2 temp = new Vector2();
-
                     // Pushes the turn point to twice the throw distance along the same line; for
                     // example a target 100 px away becomes a point 200 px away.
-                    temp = destPosition - middlePosition;
-                    float dist = temp.Length();
-                    temp.Normalize();
-                    temp *= 2 * dist;
-                    destPosition = middlePosition + temp;
+                    Vector2 toTurnPoint = destPosition - middlePosition;
+                    float dist = toTurnPoint.Length();
+                    toTurnPoint.Normalize();
+                    toTurnPoint *= 2 * dist;
+                    destPosition = middlePosition + toTurnPoint;
 
                     angle = (float)(Math.Atan2((destPos.Y - startPos.Y), (destPos.X - startPos.X))) - MathHelper.Pi;
                     if (side == true)
@@ -206,7 +204,7 @@ namespace GolemRumble
             shadowRectangle = new Rectangle(projRectangle.X + 5, projRectangle.Bottom + 10, projRectangle.Width - 10, projRectangle.Height - 30);
             drawRectangle = new Rectangle(animFrame * width, 0, width, height);
 
-            tempColor = particleColor;
+            trailColor = particleColor;
         }
         #endregion
 
@@ -223,7 +221,7 @@ namespace GolemRumble
             shadowRectangle.Y = projRectangle.Y + 10;
         }
 
-        private void Routine0(List<Player> players)
+        private void MoveStraight(List<Player> players)
         {
 
             if ((towards == false && allowDirectMovement == true))
@@ -263,8 +261,8 @@ namespace GolemRumble
             if (towards == true && allowDirectMovement == true)
             {
 
-                destPosition.X = players[owner - 1].PlayerRectangle.X + (int)(players[owner - 1].PlayerRectangle.Width / 2);
-                destPosition.Y = players[owner - 1].PlayerRectangle.Y + (int)(players[owner - 1].PlayerRectangle.Height / 2);
+                destPosition.X = players[owner - 1].PlayerRectangle.X + players[owner - 1].PlayerRectangle.Width / 2;
+                destPosition.Y = players[owner - 1].PlayerRectangle.Y + players[owner - 1].PlayerRectangle.Height / 2;
 
                 // Every 20 ms of return flight, the turn rate rises by 0.01 up to maxTurnSpeed, so
                 // the homing curve tightens the longer the return lasts.
@@ -295,7 +293,7 @@ namespace GolemRumble
         float maxTurnSpeed = 0.4f;
         double anglespeed = 0.035f;
 
-        private void Routine1(List<Player> players)
+        private void MoveZigzagFan(List<Player> players)
         {
 
             // The rotation is fixed after the first frame until the return, so the fan shot flies
@@ -318,8 +316,8 @@ namespace GolemRumble
             {
 
                 
-                destPosition.X = players[owner - 1].PlayerRectangle.X + (int)(players[owner - 1].PlayerRectangle.Width / 2);
-                destPosition.Y = players[owner - 1].PlayerRectangle.Y + (int)(players[owner - 1].PlayerRectangle.Height / 2);
+                destPosition.X = players[owner - 1].PlayerRectangle.X + players[owner - 1].PlayerRectangle.Width / 2;
+                destPosition.Y = players[owner - 1].PlayerRectangle.Y + players[owner - 1].PlayerRectangle.Height / 2;
 
                 // While returning, the heading points straight at the owner instead of turning
                 // gradually; the minus Pi/2 matches the down-vector rotation.
@@ -330,7 +328,7 @@ namespace GolemRumble
 
         }
 
-        private void Routine3(List<Player> players)
+        private void MoveTwinWinder(List<Player> players)
         {
             rotMatrix = Matrix.CreateRotationZ((float)angle);
 
@@ -346,7 +344,7 @@ namespace GolemRumble
             prevAngle = angle;
         }
 
-        private void Routine5(List<Player> players)
+        private void MoveZigzag(List<Player> players)
         {
             if ((towards == false && allowDirectMovement == true))
             {
@@ -393,8 +391,8 @@ namespace GolemRumble
             if (towards == true && allowDirectMovement == true)
             {
 
-                destPosition.X = players[owner - 1].PlayerRectangle.X + (int)(players[owner - 1].PlayerRectangle.Width / 2);
-                destPosition.Y = players[owner - 1].PlayerRectangle.Y + (int)(players[owner - 1].PlayerRectangle.Height / 2);
+                destPosition.X = players[owner - 1].PlayerRectangle.X + players[owner - 1].PlayerRectangle.Width / 2;
+                destPosition.Y = players[owner - 1].PlayerRectangle.Y + players[owner - 1].PlayerRectangle.Height / 2;
 
                 angle = (float)(Math.Atan2((destPosition.Y - middlePosition.Y), (destPosition.X - middlePosition.X))) - (float)(Math.PI / 2);
                   
@@ -402,7 +400,7 @@ namespace GolemRumble
             }
         }
 
-        private void Routine4(List<Player> players)
+        private void MoveBackpack(List<Player> players)
         {
 
             if ((towards == false && allowDirectMovement == true))
@@ -439,8 +437,8 @@ namespace GolemRumble
             if (towards == true && allowDirectMovement == true)
             {
 
-                destPosition.X = players[owner - 1].PlayerRectangle.X + (int)(players[owner - 1].PlayerRectangle.Width / 2);
-                destPosition.Y = players[owner - 1].PlayerRectangle.Y + (int)(players[owner - 1].PlayerRectangle.Height / 2);
+                destPosition.X = players[owner - 1].PlayerRectangle.X + players[owner - 1].PlayerRectangle.Width / 2;
+                destPosition.Y = players[owner - 1].PlayerRectangle.Y + players[owner - 1].PlayerRectangle.Height / 2;
 
                 // This path counts the timer down but never raises anglespeed, so it homes back at
                 // its fixed 0.033 rate.
@@ -492,8 +490,7 @@ namespace GolemRumble
                 if (wpnSelect == (int)BasicWeaponUtility.pathType.twin_winder)
                 {
                     clean = true;
-                    Player tempPlayer = Game1.players[owner - 1];
-                    tempPlayer.combo = 1;
+                    Game1.players[owner - 1].combo = 1;
                 }
 
                 if (wpnSelect == (int)BasicWeaponUtility.pathType.zigzagFan)
@@ -533,20 +530,20 @@ namespace GolemRumble
             switch (wpnSelect)
             {
                 case (int)BasicWeaponUtility.pathType.straight:
-                    Routine0(Game1.players);
+                    MoveStraight(Game1.players);
                     break;
 
                 case (int)BasicWeaponUtility.pathType.zigzagFan:
-                    Routine1(Game1.players);
+                    MoveZigzagFan(Game1.players);
                     break;
                 case (int)BasicWeaponUtility.pathType.twin_winder:
-                    Routine3(Game1.players);
+                    MoveTwinWinder(Game1.players);
                     break;
                 case (int)BasicWeaponUtility.pathType.backpack:
-                    Routine4(Game1.players);
+                    MoveBackpack(Game1.players);
                     break;
                 case (int)BasicWeaponUtility.pathType.zigzag:
-                    Routine5(Game1.players);
+                    MoveZigzag(Game1.players);
                     break;
 
             }
@@ -565,11 +562,11 @@ namespace GolemRumble
             if (wpnSelect == (int)BasicWeaponUtility.pathType.zigzagFan)
             {
                 // Fan shots emit one fifth of the particles, because several of them fly at once.
-                Game1.PE.TimedEffects.Add(new ParticleEffectHolder(middlePosition, 50 * Game1.gameOptions.ParticleLevel, 500, tempColor, 1));
+                Game1.PE.TimedEffects.Add(new ParticleEffectHolder(middlePosition, 50 * Game1.gameOptions.ParticleLevel, 500, trailColor, 1));
             }
             else
             {
-                Game1.PE.TimedEffects.Add(new ParticleEffectHolder(middlePosition, 250 * Game1.gameOptions.ParticleLevel, 500, tempColor, 1));
+                Game1.PE.TimedEffects.Add(new ParticleEffectHolder(middlePosition, 250 * Game1.gameOptions.ParticleLevel, 500, trailColor, 1));
             }
             // The trail holds at most 30 past positions; the oldest is dropped once the count
             // reaches 30.
