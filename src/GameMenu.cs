@@ -1779,10 +1779,10 @@ namespace GolemRumble
         protected void DrawButtons(SpriteBatch spriteBatch, List<String> menuStrings, Vector2 startPos)
         {
 
-            Vector2 temp; //column heck
-            bool columnHeck = false;
-            int columnHeckIndex = 0;
-            bool columnHeckReady = false;
+            Vector2 rowPosition;
+            bool controlColumns = false;
+            int rightColumnStart = 0;
+            bool rightColumnStarted = false;
 
             if (selection > menuStrings.Count - 1)
             {
@@ -1813,22 +1813,22 @@ namespace GolemRumble
                 // the right column.
                 if (state == (int)menustate.CONTROLS)
                 {
-                    columnHeck = true;
-                    temp = startPos + buttonInterval * i;
+                    controlColumns = true;
+                    rowPosition = startPos + buttonInterval * i;
 
-                    if (temp.Y > SCREEN_HEIGHT - buttonInterval.Y * 1 || i > 7)
+                    if (rowPosition.Y > SCREEN_HEIGHT - buttonInterval.Y * 1 || i > 7)
                     {
-                        if (!columnHeckReady)
+                        if (!rightColumnStarted)
                         {
-                            columnHeckIndex = i;
-                            columnHeckReady = true;
+                            rightColumnStart = i;
+                            rightColumnStarted = true;
                         }
 
                         // Count - (Count - idx) is just the index where the right column starts,
                         // so that column restarts at its own top. For example, row 8 lands at
                         // paragraphRightStart + 2 * buttonInterval, the same height as row 0 on
                         // the left.
-                        buttonPosition = paragraphRightStart + buttonInterval * (i + 2) - buttonInterval * (menuStrings.Count - (menuStrings.Count - columnHeckIndex));
+                        buttonPosition = paragraphRightStart + buttonInterval * (i + 2) - buttonInterval * (menuStrings.Count - (menuStrings.Count - rightColumnStart));
                     }
                     else
                         buttonPosition = paragraphLeftStart + buttonInterval * (i + 2);
@@ -1850,7 +1850,7 @@ namespace GolemRumble
 
                 // Control labels are drawn without their first three characters, the "P1 " or "P2
                 // " prefix, because the column already shows the player.
-                if (columnHeck && menuStrings[i] != "OPTIONS MENU")
+                if (controlColumns && menuStrings[i] != "OPTIONS MENU")
                     spriteBatch.DrawString(normalText, menuStrings[i].Substring(3), buttonPosition, textColor, 0.0f, zeroVector, textScale, SpriteEffects.None, textLayer);
                 else
                     spriteBatch.DrawString(normalText, menuStrings[i], buttonPosition, textColor, 0.0f, zeroVector, textScale, SpriteEffects.None, textLayer);
@@ -2390,16 +2390,16 @@ namespace GolemRumble
         public void DrawControls(SpriteBatch spriteBatch)
         {
             Vector2 drawPos = zeroVector;
-            bool columnHeck = false;
-            int columnHeckIndex = 0;
-            int s = 16;
-            int c = 8;
+            bool rightColumnStarted = false;
+            int rightColumnStart = 0;
+            int rowCount = 16;
+            int rowsPerPlayer = 8;
             Vector2 startPos = paragraphLeftStart + buttonInterval*2;
             startPos += optionParagraph * 2;
-            for (int i = 0; i < s; i++)
+            for (int i = 0; i < rowCount; i++)
             {
                 Dictionary<int, Keys> keys;
-                if (i < c)
+                if (i < rowsPerPlayer)
                 {
                     keys = gameOptions.playerOneKeys;
                 }
@@ -2417,16 +2417,16 @@ namespace GolemRumble
                     drawColor = specialColor;
 
                 drawPos = startPos + buttonInterval * (i);
-                if (drawPos.Y > SCREEN_HEIGHT - buttonInterval.Y * 1 || i >= c)
+                if (drawPos.Y > SCREEN_HEIGHT - buttonInterval.Y * 1 || i >= rowsPerPlayer)
                 {
-                    if (!columnHeck)
+                    if (!rightColumnStarted)
                     {
-                        columnHeckIndex = i;
-                        columnHeck = true;
+                        rightColumnStart = i;
+                        rightColumnStarted = true;
                     }
                     startPos = paragraphRightStart + buttonInterval * 2;
                     startPos += optionParagraph * 2;
-                    spriteBatch.DrawString(normalText, keys[i].ToString(), startPos + buttonInterval * i - buttonInterval * (menuStrings.Count - (menuStrings.Count - columnHeckIndex)), drawColor, 0.0f, zeroVector, 1.0f, SpriteEffects.None, textLayer);
+                    spriteBatch.DrawString(normalText, keys[i].ToString(), startPos + buttonInterval * i - buttonInterval * (menuStrings.Count - (menuStrings.Count - rightColumnStart)), drawColor, 0.0f, zeroVector, 1.0f, SpriteEffects.None, textLayer);
                 }                    
                 else
                     spriteBatch.DrawString(normalText, keys[i].ToString(), startPos + buttonInterval * i, drawColor, 0.0f, zeroVector, 1.0f, SpriteEffects.None, textLayer);
@@ -2551,8 +2551,7 @@ namespace GolemRumble
         /// </summary>
         protected bool CheckNumLock()
         {
-            bool tempBool = !Keyboard.GetState().NumLock;
-            return tempBool;
+            return !Keyboard.GetState().NumLock;
         }
 
         public void MainMenu()
