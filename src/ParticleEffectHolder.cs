@@ -26,13 +26,13 @@ namespace GolemRumble
         /// texture is stored only when not null. FX 1 passes Tex2D on as is, so a null texture
         /// leaves it unset.
         /// </summary>
-        public ParticleEffectHolder(Vector2 startPos, int Amount, int LIFETIME, Color xolor,float countDownTimerz, int AngleDiversity = 0, int Fx = 0, Texture2D texture = null)
+        public ParticleEffectHolder(Vector2 startPos, int Amount, int LIFETIME, Color startColor,float startCountDown, int AngleDiversity = 0, int Fx = 0, Texture2D texture = null)
         {
             startPosition = startPos;
             amount = Amount;
             lifeTime = LIFETIME;
-            color = xolor;
-            countDownTimer = countDownTimerz;
+            color = startColor;
+            countDownTimer = startCountDown;
             angleDiversity = AngleDiversity;
             FX = Fx;
 

@@ -19,7 +19,7 @@ namespace GolemRumble
         private double deltaTime;
         private GameTime gameTime; 
 
-        private Vector2 down = new Vector2(1f, 0);
+        private Vector2 unitX = new Vector2(1f, 0);
         private Vector2 addY = new Vector2(0, 1);
         private Vector2 addX = new Vector2(1, 0);
 
@@ -267,8 +267,6 @@ namespace GolemRumble
                 // The <= bound spawns amount + 1 particles, so amount 0 still makes one.
                 for (int i = 0; i <= amount; i++)
                 {
-                    Color xolor = color;
-                    int xxoloro = random.Next(0, 2000) / 10;
 
                     // Each axis is a random value in [-5, 4.99] in steps of 0.01.
                     Vector2 direction = new Vector2((random.Next(0, 1000) - 500) / 100f, (random.Next(0, 1000) - 500) / 100f);
@@ -280,7 +278,7 @@ namespace GolemRumble
                     // 100 - 10*4 = 60. LIFETIME / 10 is integer division, and a speed sum near 10
                     // brings the cap near 0 or below it, which Random.Next rejects.
                     int life = random.Next(0, LIFETIME - (int)((LIFETIME / 10) * (a.X + a.Y)));
-                    Particles.Add(new Particle(startPos, direction, particleTextures[0], life, 0, gameTime, 0, xolor));
+                    Particles.Add(new Particle(startPos, direction, particleTextures[0], life, 0, gameTime, 0, color));
                 }
             }
         }
@@ -304,10 +302,10 @@ namespace GolemRumble
         }
 
         /// <summary>
-        /// asia is not read. This overload differs from the one below only in using texture 0
+        /// featherDust is not read. This overload differs from the one below only in using texture 0
         /// instead of 1.
         /// </summary>
-        public void CreateCircle(Vector2 startPos, int amount, GameTime gameTime, int LIFETIME, Color color, bool asia)
+        public void CreateCircle(Vector2 startPos, int amount, GameTime gameTime, int LIFETIME, Color color, bool featherDust)
         {
             lock (this)
             {
@@ -333,7 +331,7 @@ namespace GolemRumble
             }
         }
 
-        public void CreateDirectedExplosion(Vector2 startPos, int amount, GameTime gameTime, int LIFETIME, Vector2 direction, int angleDiversity, Color xolor)
+        public void CreateDirectedExplosion(Vector2 startPos, int amount, GameTime gameTime, int LIFETIME, Vector2 direction, int angleDiversity, Color color)
         {
             lock (this)
             {
@@ -347,9 +345,9 @@ namespace GolemRumble
 
                     Vector2 movementDirection = new Vector2((random.Next(0, 1000) - 500) / 100f, (random.Next(0, 1000) - 500) / 100f);
                     Matrix rot = Matrix.CreateRotationZ((float)angle);
-                    // down is the unit X axis, so after rotation only the angle is kept and the
+                    // unitX has length 1, so after rotation only the angle is kept and the
                     // random vector above is overwritten. Speed is then scaled to [0, 4).
-                    movementDirection = Vector2.Transform(down, rot);
+                    movementDirection = Vector2.Transform(unitX, rot);
                     movementDirection *= random.Next(0, 1200) / 300f;
 
                     Vector2 a = new Vector2();
@@ -357,7 +355,7 @@ namespace GolemRumble
                     a.Y = Math.Abs(movementDirection.Y);
 
                     int life = random.Next(0, LIFETIME - (int)((LIFETIME / 10) * (a.X + a.Y)));
-                    Particles.Add(new Particle(startPos, movementDirection, particleTextures[0], life, 0, gameTime, 0, xolor));
+                    Particles.Add(new Particle(startPos, movementDirection, particleTextures[0], life, 0, gameTime, 0, color));
                 }
             }
         }
@@ -374,7 +372,7 @@ namespace GolemRumble
 
                     Vector2 movementDirection = new Vector2((random.Next(0, 1000) - 500) / 100f, (random.Next(0, 1000) - 500) / 100f);
                     Matrix rot = Matrix.CreateRotationZ((float)angle);
-                    movementDirection = Vector2.Transform(down, rot);
+                    movementDirection = Vector2.Transform(unitX, rot);
 
                     Vector2 a = new Vector2();
                     a.X = Math.Abs(movementDirection.X);
