@@ -31,7 +31,7 @@ namespace GolemRumble
         public int collector; // Binding player if holding flag.
         public int type; // Items are flags or bones.
         public int goalSel;
-        private float floatDoer = 0.2f; // How much flags hover.
+        private float hoverStep = 0.2f; // How much flags hover.
         System.Random random = new System.Random();
         public int animFrame;
         public int animRow;
@@ -168,11 +168,11 @@ namespace GolemRumble
                 }
                 if (!reverseY)
                 {
-                    move.Y -= floatDoer;
+                    move.Y -= hoverStep;
                 }
                 if (reverseY)
                 {
-                    move.Y += floatDoer;
+                    move.Y += hoverStep;
                 }
                 // collector must be a valid index into players while collected is set; Reset sets
                 // it to 2, which fits only a list of at least three.

@@ -27,16 +27,14 @@ namespace GolemRumble
         {
             List<List<Tile>> newMap = new List<List<Tile>>();
             int mapWidth, mapHeight, tileWidth, tileHeight, selectedLayer;
-            int tileSheetWidth = TILESHEETWIDE;
-            int tileSheetHeight  = TILESHEETTALL;
 
             
             tileWidth = tiledMap.TileWidth;
             tileHeight = tiledMap.TileHeight;
             mapWidth = tiledMap.Width;
             mapHeight = tiledMap.Height;
-            int tsWidth = (tileSheetWidth) / tileWidth;
-            int tsHeight = (tileSheetHeight) / tileHeight;
+            int tsWidth = TILESHEETWIDE / tileWidth;
+            int tsHeight = TILESHEETTALL / tileHeight;
 
             selectedLayer = 0;
             // A layer index out of range falls back to layer 0 instead of throwing. The selected
@@ -60,31 +58,28 @@ namespace GolemRumble
                         newMap.Add(new List<Tile>());
                         for (int j = 0; j < mapHeight; j++)
                         {
-                            TiledLib.Tile tlib = tileGrid[i, j];
+                            TiledLib.Tile tiledTile = tileGrid[i, j];
                             pos.X = i * tileWidth;
                             pos.Y = j * tileHeight;
                             Tile newTile;
 
-                            if (tlib != null)
+                            if (tiledTile != null)
                             {
 
                                 // Retrieving the correct the corresponding sprite in the tile sheet and
                                 // saving source x and y of the sprite
-                                sourcePos.X = tlib.Source.X;
-                                sourcePos.Y = tlib.Source.Y;
+                                sourcePos.X = tiledTile.Source.X;
+                                sourcePos.Y = tiledTile.Source.Y;
                                 newTile = new Tile(pos, sourcePos);
                                 newTile.tileType = 0;
 
 
-                                PropertyCollection properties = tlib.Properties;
+                                PropertyCollection properties = tiledTile.Properties;
                                 // Property values are parsed with Convert.ToInt32, so a
                                 // non-numeric "type" throws a FormatException.
                                 if (properties["type"] != null)
                                 {
-                                    Property property = properties["type"];
-                                    string prop = property.RawValue;
-                                    int numberOutput = Convert.ToInt32(prop);
-                                    newTile.tileType = numberOutput;
+                                    newTile.tileType = Convert.ToInt32(properties["type"].RawValue);
                                     // Platform tiles keep that type only on layer 2; on every
                                     // other layer they count as floor.
                                     if (newTile.tileType == (int)GameManager.tileTypes.Platform
@@ -97,8 +92,8 @@ namespace GolemRumble
                             else
                             {
                                 // Empty cells use the sheet tile at column 7, row 4, with type 0.
-                                sourcePos.X = (int)(7 * tileWidth);
-                                sourcePos.Y = (int)(4 * tileHeight);
+                                sourcePos.X = 7 * tileWidth;
+                                sourcePos.Y = 4 * tileHeight;
                                 newTile = new Tile(pos, sourcePos);
                                 newTile.tileType = 0;
                             }

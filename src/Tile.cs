@@ -42,21 +42,21 @@ namespace GolemRumble
         /// </summary>
         public void FlipOut()
         {
-            texLoc.X = c * tileWidth;
-            texLoc.Y = d * tileHeight;
-            c++;
-            if (c > 2)
+            texLoc.X = flipColumn * tileWidth;
+            texLoc.Y = flipRow * tileHeight;
+            flipColumn++;
+            if (flipColumn > 2)
             {
-                c = 0;
-                d++;
+                flipColumn = 0;
+                flipRow++;
             }
-            if (d > 2)
+            if (flipRow > 2)
             {
-                d = 0;
+                flipRow = 0;
             }
         }
-        int c = 0;
-        int d = 0;
+        int flipColumn = 0;
+        int flipRow = 0;
 
         public Tile(Vector2 Pos, Vector2 TextureLocation){
             Position = Pos;
