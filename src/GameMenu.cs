@@ -21,12 +21,12 @@ namespace GolemRumble
 
         private bool ELSAMODE = false; // LE SECRET OF MAIN MENU
         private bool DRAWELSA = false;
-        private Texture2D nalleSpriteSheet;
-        private Vector2 nallepos;
+        private Texture2D teddySpriteSheet;
+        private Vector2 teddyPos;
         private float animcounter = 0.0f, animlimit;
         private int animframe = 0, animrow = 0;
         private float opacitycounter = 0.0f, timelimit;
-        private Rectangle nalleClip; // NALLE
+        private Rectangle teddyClip;
         // LE SECRET OF MAIN MENU
 
         public enum menustate { MENU, PLAY, SCORE, LEVEL, OPTIONS, MATCHOPTIONS, TimeLimitOn, MATCHTIME, CoresOn, CORES, SCOREON,
@@ -414,15 +414,15 @@ namespace GolemRumble
         {
             this.content = content;
 
-            nalleSpriteSheet = content.Load<Texture2D>("teddy_spritesheet");
+            teddySpriteSheet = content.Load<Texture2D>("teddy_spritesheet");
             animcounter = 0.0f;
             animlimit = 250.0f;
             animframe = 0;
             animrow = 0;
             opacitycounter = 0.0f;
             timelimit = 20000.0f;
-            nallepos = new Vector2();
-            nalleClip = new Rectangle(0, 0, 100, 100);
+            teddyPos = new Vector2();
+            teddyClip = new Rectangle(0, 0, 100, 100);
             normalText = content.Load<SpriteFont>("normalText");
             titleText = content.Load<SpriteFont>("titleText");
             menuBackground = content.Load<Texture2D>("Background_Menu");
@@ -1500,8 +1500,8 @@ namespace GolemRumble
                         animframe = 0;
                 }
 
-                nalleClip.X = 100 * (animframe + 3);
-                nalleClip.Y = 100 * animrow;
+                teddyClip.X = 100 * (animframe + 3);
+                teddyClip.Y = 100 * animrow;
 
                 // timelimit serves as the travel distance in pixels and grows by deltaTime/10 per
                 // frame. At 16 ms per frame that is 1.6 px per frame. Load sets it to 20000, so
@@ -1514,11 +1514,11 @@ namespace GolemRumble
                     timelimit = 0;
                     animrow = random.Next(0, 3);
                     if (animrow == 0)
-                        nallepos = new Vector2(random.Next(SCREEN_WIDTH), 0);
+                        teddyPos = new Vector2(random.Next(SCREEN_WIDTH), 0);
                     if (animrow == 1)
-                        nallepos = new Vector2(random.Next(SCREEN_WIDTH), SCREEN_HEIGHT);
+                        teddyPos = new Vector2(random.Next(SCREEN_WIDTH), SCREEN_HEIGHT);
                     if (animrow == 2)
-                        nallepos = new Vector2(0, random.Next(SCREEN_HEIGHT));
+                        teddyPos = new Vector2(0, random.Next(SCREEN_HEIGHT));
                 }
                 if (animrow != 2)
                 {
@@ -1527,23 +1527,23 @@ namespace GolemRumble
                         timelimit = 0;
                         animrow = random.Next(0, 3);
                         if (animrow == 0)
-                            nallepos = new Vector2(random.Next(SCREEN_WIDTH), 0);
+                            teddyPos = new Vector2(random.Next(SCREEN_WIDTH), 0);
                         if (animrow == 1)
-                            nallepos = new Vector2(random.Next(SCREEN_WIDTH), SCREEN_HEIGHT);
+                            teddyPos = new Vector2(random.Next(SCREEN_WIDTH), SCREEN_HEIGHT);
                         if (animrow == 2)
-                            nallepos = new Vector2(0, random.Next(SCREEN_HEIGHT));
+                            teddyPos = new Vector2(0, random.Next(SCREEN_HEIGHT));
                     }
                 }
 
                 // Row 0 falls from the top edge, row 1 rises from the bottom edge, and row 2
                 // crosses from the left edge. Each gets its start point from the re-roll above.
                 if (animrow == 0)
-                    nallepos.Y = timelimit;
+                    teddyPos.Y = timelimit;
                 if (animrow == 1)
-                    nallepos.Y = SCREEN_HEIGHT - timelimit;
+                    teddyPos.Y = SCREEN_HEIGHT - timelimit;
                 if (animrow == 2)
-                    nallepos.X = timelimit;
-                spriteBatch.Draw(nalleSpriteSheet, nallepos, nalleClip, Color.White, 0.0f, zeroVector, 1.0f, SpriteEffects.None, 1.0f);
+                    teddyPos.X = timelimit;
+                spriteBatch.Draw(teddySpriteSheet, teddyPos, teddyClip, Color.White, 0.0f, zeroVector, 1.0f, SpriteEffects.None, 1.0f);
             }
             drawMenuButtons = true;
             // These are byte channels, so they wrap around at 255 and 0 instead of saturating.

@@ -138,7 +138,7 @@ namespace GolemRumble
             this.myGraphics = device;
 
             // COLORS
-            tileWide = 64;
+            tileWide = Tile.tileWidth;
             tileTall = 44;
 
             playerColors = new Color[3];
@@ -563,12 +563,12 @@ namespace GolemRumble
 
             this.particleCounter += deltaTime;
 
-            // Fades from 1 at counter 0 down to 0.5 at 4000 ms. Example: at 2000 ms, op = 0.75.
-            float op = 1 - (0.5f*(float)((this.countDownCounter) / 4000));
+            // Fades from 1 at counter 0 down to 0.5 at 4000 ms. Example: at 2000 ms, fade = 0.75.
+            float fade = 1 - (0.5f*(float)((this.countDownCounter) / 4000));
 
             // drawColor is multiplied again every frame here, so its fade compounds until
             // DrawWeapon sets it back to white.
-            this.drawColor *= op;
+            this.drawColor *= fade;
 
             drawPos.X -= ((textDimensions.X * originScale) / 2);
             drawPos.Y -= ((textDimensions.Y * originScale) / 2);
@@ -665,16 +665,16 @@ namespace GolemRumble
 
         public void DrawBorder(SpriteBatch spriteBatch, Rectangle target)
         {
-            Vector2 vec = new Vector2 (target.X, target.Y);
-            spriteBatch.Draw(border, vec + borderAdjust, null, Color.White * this.opacity, 0, zeroVector, 1, SpriteEffects.None, 0.9991f);
+            Vector2 topLeft = new Vector2 (target.X, target.Y);
+            spriteBatch.Draw(border, topLeft + borderAdjust, null, Color.White * this.opacity, 0, zeroVector, 1, SpriteEffects.None, 0.9991f);
         }
 
         public void DrawUpperBorder(SpriteBatch spriteBatch, Rectangle target)
         {
-            Vector2 vec = new Vector2 (target.X, target.Y);
+            Vector2 topLeft = new Vector2 (target.X, target.Y);
             // The same border texture flipped vertically, used as the top edge of the slot box
             // that floats beside the player.
-            spriteBatch.Draw(border, vec + borderAdjust, null, Color.White * this.opacity, 0, zeroVector, 1, SpriteEffects.FlipVertically, 0.9991f);
+            spriteBatch.Draw(border, topLeft + borderAdjust, null, Color.White * this.opacity, 0, zeroVector, 1, SpriteEffects.FlipVertically, 0.9991f);
         }
 
         public void DrawBorderEnd(SpriteBatch spriteBatch, bool flip)
@@ -713,16 +713,16 @@ namespace GolemRumble
         {
             // Frames are cut from the player's sheet by animFrame (column) and animState (row),
             // then drawn at 0.7 scale so they fit a tile.
-            Rectangle r1 = new Rectangle (0, 0, this.tileWide, this.tileTall);
+            Rectangle frameRect = new Rectangle (0, 0, this.tileWide, this.tileTall);
             if (players[playerNumber].animState < 16)
             {
-                r1 = new Rectangle (players[playerNumber].animFrame * players[playerNumber].playerWidth, players[playerNumber].animState * players[playerNumber].playerHeight, players[playerNumber].playerWidth, players[playerNumber].playerHeight);
-                spriteBatch.Draw(players[playerNumber].playerTexture, boxPlace + characterAdjustment, r1, Color.White, 0, zeroVector, scale, SpriteEffects.None, 0.999f);
+                frameRect = new Rectangle (players[playerNumber].animFrame * players[playerNumber].playerWidth, players[playerNumber].animState * players[playerNumber].playerHeight, players[playerNumber].playerWidth, players[playerNumber].playerHeight);
+                spriteBatch.Draw(players[playerNumber].playerTexture, boxPlace + characterAdjustment, frameRect, Color.White, 0, zeroVector, scale, SpriteEffects.None, 0.999f);
             }
             else
             {
-                r1 = new Rectangle (players[playerNumber].animFrame * players[playerNumber].playerWidth, (players[playerNumber].animState - 16) * players[playerNumber].playerHeight, players[playerNumber].playerWidth, players[playerNumber].playerHeight);
-                spriteBatch.Draw(players[playerNumber].fallingTexture, boxPlace + characterAdjustment, r1, Color.White, 0, zeroVector, scale, SpriteEffects.None, 0.999f);
+                frameRect = new Rectangle (players[playerNumber].animFrame * players[playerNumber].playerWidth, (players[playerNumber].animState - 16) * players[playerNumber].playerHeight, players[playerNumber].playerWidth, players[playerNumber].playerHeight);
+                spriteBatch.Draw(players[playerNumber].fallingTexture, boxPlace + characterAdjustment, frameRect, Color.White, 0, zeroVector, scale, SpriteEffects.None, 0.999f);
             }
         }
 
@@ -1085,9 +1085,9 @@ namespace GolemRumble
             // on frame rate, not time.
             this.countDownScale += 0.01f;
 
-            float op = 1 - (0.5f*(float)((this.countDownCounter) / 4000));
+            float fade = 1 - (0.5f*(float)((this.countDownCounter) / 4000));
 
-            this.drawColor *= op;
+            this.drawColor *= fade;
 
             drawPos.X -= ((textDimensions.X * countDownScale) / 2);
             drawPos.Y -= ((textDimensions.Y * countDownScale) / 2);

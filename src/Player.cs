@@ -62,7 +62,6 @@ namespace GolemRumble
         public List<Projectile> Projectiles = new List<Projectile>();
         public bool shoot = false;
         public bool isCarrying = false;
-        public bool flashyFlashy = false;
         public bool slotMachineIsRunning = false;
         public bool isWinner = false;
         public bool altAiming = false;
