@@ -40,40 +40,40 @@ namespace GolemRumble
                 // music volume and looping.
                 FX.Add("ProjectGolem1", AddMusic("Music/Project Golem 3", Content));
 
-                FX.Add("acceptSelection", AddSong("Sounds/acceptSelection", Content));
-                FX.Add("deleteLetter",AddSong("Sounds/deleteLetter", Content));
-                FX.Add("denied", AddSong("Sounds/denied", Content));
-                FX.Add("moveCursor", AddSong("Sounds/moveCursor", Content));
-                FX.Add("volumeChange", AddSong("Sounds/volumeChange", Content));
+                FX.Add("acceptSelection", AddEffect("Sounds/acceptSelection", Content));
+                FX.Add("deleteLetter",AddEffect("Sounds/deleteLetter", Content));
+                FX.Add("denied", AddEffect("Sounds/denied", Content));
+                FX.Add("moveCursor", AddEffect("Sounds/moveCursor", Content));
+                FX.Add("volumeChange", AddEffect("Sounds/volumeChange", Content));
 
-                FX.Add("golemCanThrow", AddSong("Sounds/golemCanThrow", Content));
-                FX.Add("golemGraceOver", AddSong("Sounds/golemGraceOver", Content));
-                FX.Add("golemHit",AddSong("Sounds/golemHit", Content));
-                FX.Add("golemPickFlag", AddSong("Sounds/golemPickFlag", Content));
-                FX.Add("golemPowerUp", AddSong("Sounds/golemPowerUp", Content));
-                FX.Add("golemThrow", AddSong("Sounds/golemThrow", Content));
+                FX.Add("golemCanThrow", AddEffect("Sounds/golemCanThrow", Content));
+                FX.Add("golemGraceOver", AddEffect("Sounds/golemGraceOver", Content));
+                FX.Add("golemHit",AddEffect("Sounds/golemHit", Content));
+                FX.Add("golemPickFlag", AddEffect("Sounds/golemPickFlag", Content));
+                FX.Add("golemPowerUp", AddEffect("Sounds/golemPowerUp", Content));
+                FX.Add("golemThrow", AddEffect("Sounds/golemThrow", Content));
 
-                FX.Add("matchStarts", AddSong("Sounds/matchStart", Content));
-                FX.Add("matchOver", AddSong("Sounds/matchOver", Content));
-                FX.Add("newHScore", AddSong("Sounds/newHScore", Content));
-                FX.Add("matchEnds", AddSong("Sounds/Ending magnifico 2", Content));
+                FX.Add("matchStarts", AddEffect("Sounds/matchStart", Content));
+                FX.Add("matchOver", AddEffect("Sounds/matchOver", Content));
+                FX.Add("newHScore", AddEffect("Sounds/newHScore", Content));
+                FX.Add("matchEnds", AddEffect("Sounds/Ending magnifico 2", Content));
 
-                FX.Add("weaponHit", AddSong("Sounds/weaponHit", Content));
-                FX.Add("weaponFly", AddSong("Sounds/weaponFly", Content));
+                FX.Add("weaponHit", AddEffect("Sounds/weaponHit", Content));
+                FX.Add("weaponFly", AddEffect("Sounds/weaponFly", Content));
 
-                FX.Add("flagToGoal", AddSong("Sounds/flagToGoal", Content));
+                FX.Add("flagToGoal", AddEffect("Sounds/flagToGoal", Content));
 
-                FX.Add("weaponBaseball", AddSong("Sounds/weaponCannonBall", Content));
-                FX.Add("weaponBoomerang", AddSong("Sounds/weaponBoomerang", Content));
-                FX.Add("weaponDisc", AddSong("Sounds/weaponDisc", Content));
-                FX.Add("weaponDouble", AddSong("Sounds/weaponDouble", Content));
-                FX.Add("weaponMegarang", AddSong("Sounds/weaponMegarang", Content));
-                FX.Add("weaponScatter", AddSong("Sounds/weaponScatter", Content));
-                FX.Add("weaponSuperball", AddSong("Sounds/weaponSuperball", Content));
-                FX.Add("weaponTrailBoomerang", AddSong("Sounds/weaponTrailBoomerang", Content));
-                FX.Add("weaponYoYo", AddSong("Sounds/weaponYoYo", Content));
+                FX.Add("weaponBaseball", AddEffect("Sounds/weaponCannonBall", Content));
+                FX.Add("weaponBoomerang", AddEffect("Sounds/weaponBoomerang", Content));
+                FX.Add("weaponDisc", AddEffect("Sounds/weaponDisc", Content));
+                FX.Add("weaponDouble", AddEffect("Sounds/weaponDouble", Content));
+                FX.Add("weaponMegarang", AddEffect("Sounds/weaponMegarang", Content));
+                FX.Add("weaponScatter", AddEffect("Sounds/weaponScatter", Content));
+                FX.Add("weaponSuperball", AddEffect("Sounds/weaponSuperball", Content));
+                FX.Add("weaponTrailBoomerang", AddEffect("Sounds/weaponTrailBoomerang", Content));
+                FX.Add("weaponYoYo", AddEffect("Sounds/weaponYoYo", Content));
 
-                FX.Add("weaponCannonBallHitWall", AddSong("Sounds/CannonBallHitWall", Content));
+                FX.Add("weaponCannonBallHitWall", AddEffect("Sounds/CannonBallHitWall", Content));
 
                 // Default track before any random pick.
                 MusicPlaying = "ProjectGolem2";
@@ -135,7 +135,7 @@ namespace GolemRumble
             /// <param name="songname">The name of the song to load in</param>
             /// <param name="Content">The ContentManager to load the song with (it should already be loaded)</param>
             /// <returns>SoundEffectInstance</returns>
-            public SoundEffectInstance AddSong(string songname, ContentManager Content)
+            public SoundEffectInstance AddEffect(string songname, ContentManager Content)
             {
                 SoundEffectInstance result;
 
@@ -161,7 +161,7 @@ namespace GolemRumble
 
                 SoundEffect sfx = Content.Load<SoundEffect>(songname);
                 result = sfx.CreateInstance();
-                // Looping is what sets music apart from effects loaded through AddSong.
+                // Looping is what sets music apart from effects loaded through AddEffect.
                 result.IsLooped = true;
 
                 return result;

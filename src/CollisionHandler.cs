@@ -255,13 +255,13 @@ namespace GolemRumble
                                             if (players[i].Projectiles[j].projRectangle.Intersects(hitTile.bottomRect) && players[i].Projectiles[j].projRectangle.Intersects(hitTile.leftRect))
                                             {
                                                 #region TOPRIGHT
-                                                int too_farx = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
+                                                int neighbourX = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
                                                 // The neighbour one row below. If it is solid, the
                                                 // corner is really part of a flat wall, so the side
                                                 // bounce is forced.
-                                                int too_fary = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj + 1;
-                                                if (too_farx >= 0 && too_farx < Map.Count() && too_fary >= 0 && too_fary < Map[mapx].Count())
-                                                    neighbourTile = Map[too_farx][too_fary];
+                                                int neighbourY = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj + 1;
+                                                if (neighbourX >= 0 && neighbourX < Map.Count() && neighbourY >= 0 && neighbourY < Map[mapx].Count())
+                                                    neighbourTile = Map[neighbourX][neighbourY];
 
                                                 sideBounce = false;
                                                 if (tileAngle > limitB || neighbourTile.tileType == 1)
@@ -311,10 +311,10 @@ namespace GolemRumble
                                             else if (players[i].Projectiles[j].projRectangle.Intersects(hitTile.topRect) && players[i].Projectiles[j].projRectangle.Intersects(hitTile.leftRect))
                                             {
                                                 #region BOTTOMRIGHT
-                                                int too_farx = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
-                                                int too_fary = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj - 1;
-                                                if (too_farx >= 0 && too_farx < Map.Count() && too_fary >= 0 && too_fary < Map[mapx].Count())
-                                                    neighbourTile = Map[too_farx][too_fary];
+                                                int neighbourX = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
+                                                int neighbourY = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj - 1;
+                                                if (neighbourX >= 0 && neighbourX < Map.Count() && neighbourY >= 0 && neighbourY < Map[mapx].Count())
+                                                    neighbourTile = Map[neighbourX][neighbourY];
 
                                                 sideBounce = false;
                                                 // This uses &&, unlike the first corner branch: here
@@ -355,10 +355,10 @@ namespace GolemRumble
                                             {
                                                 #region BOTTOMLEFT
                                                 bool sideBounceLeft = false;
-                                                int too_farx = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
-                                                int too_fary = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj - 1;
-                                                if (too_farx >= 0 && too_farx < Map.Count() && too_fary >= 0 && too_fary < Map[mapx].Count())
-                                                    neighbourTile = Map[too_farx][too_fary];
+                                                int neighbourX = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
+                                                int neighbourY = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj - 1;
+                                                if (neighbourX >= 0 && neighbourX < Map.Count() && neighbourY >= 0 && neighbourY < Map[mapx].Count())
+                                                    neighbourTile = Map[neighbourX][neighbourY];
 
                                                 if (tileAngle > limitD || tileAngle < MathHelper.PiOver2 || neighbourTile.tileType == 1)
                                                 {
@@ -403,10 +403,10 @@ namespace GolemRumble
                                             {
                                                 #region TOPLEFT
                                                 bool sideBounceLeft = false;
-                                                int too_farx = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
-                                                int too_fary = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj + 1;
-                                                if (too_farx >= 0 && too_farx < Map.Count() && too_fary >= 0 && too_fary < Map[mapx].Count())
-                                                    neighbourTile = Map[too_farx][too_fary];
+                                                int neighbourX = (int)Math.Floor((players[i].Projectiles[j].middlePosition.X / Tile.tileWidth)) - 1 + ii;
+                                                int neighbourY = (int)Math.Floor((players[i].Projectiles[j].middlePosition.Y / Tile.tileHeight)) - 1 + jj + 1;
+                                                if (neighbourX >= 0 && neighbourX < Map.Count() && neighbourY >= 0 && neighbourY < Map[mapx].Count())
+                                                    neighbourTile = Map[neighbourX][neighbourY];
 
                                                 if (tileAngle > limitA && neighbourTile.tileType != 1)
                                                 {
