@@ -17,8 +17,6 @@ namespace GolemRumble
     /// </summary>
     class GameMenu
     {
-        private int mörkö;
-
         private bool ELSAMODE = false; // LE SECRET OF MAIN MENU
         private bool DRAWELSA = false;
         private Texture2D teddySpriteSheet;
@@ -483,7 +481,6 @@ namespace GolemRumble
         /// </summary>
         public void SetMaps(ref List<TiledLib.Map> tiledMaps)
         {
-            mörkö = 7;
             maps = tiledMaps;
             for (int i = 0; i < maps.Count; i++)
             {
@@ -978,8 +975,6 @@ namespace GolemRumble
                     choice = "CONTROLS";
             }
 
-            mörkö = 7;
-
             switch (choice)
             {
                 // YES leads to the credits only from the main menu. From PAUSE or MATCH, tempState
@@ -1147,7 +1142,6 @@ namespace GolemRumble
                         !choice.StartsWith("SOLFERNO") &&
                         state == (int)menustate.CONTROLS)
                     {
-                        mörkö = 7;
                         tempState = (int)menustate.READKEY;
                         keyBindChoice = selection;
                     }
